@@ -1,0 +1,13 @@
+/// <summary>
+/// Data record. PriceResourceCount is an integer, while IncomeResourceCount is a float.
+/// </summary>
+public class CultResource : Model
+{
+	public string ID;
+	public string Description;
+	public string IncomeResourceId;
+	public float IncomeResourceCount;
+	public string PriceResourceId;
+	public int PriceResourceCount;
+
+}

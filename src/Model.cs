@@ -1,0 +1,70 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Every model registers itself under a new Guid in one static map, and GetByID resolves through
+/// it.
+/// </summary>
+public class Model {
+    Guid _modelId;
+    static Dictionary<Guid, Model> guidToModelMap = null;
+    /// <summary>
+    /// Clearing ids first makes later ModelID setters and finalizers find nothing to remove.
+    /// </summary>
+    public static void Flush() {
+        if (guidToModelMap == null) {
+            return;
+        }
+        var modelsToDelete = new List<Model>(guidToModelMap.Values);
+        foreach (var k in modelsToDelete) {
+            k.ModelID = Guid.Empty;
+        }
+        guidToModelMap.Clear();
+    }
+
+    static Predicate<Model> ed;
+
+    public static List<Model> getCells() {
+        return new List<Model>(guidToModelMap.Values).FindAll((m) => m is Cell);
+    }
+
+    public static Model GetByID(Guid id) {
+        Model res = null;
+        // Throws if no model has been constructed yet, because the map is still null.
+        if (!guidToModelMap.TryGetValue(id, out res)) {
+            return null;
+        }
+        return res;
+    }
+
+    [JsonIgnore]
+    public Guid ModelID {
+        get { return _modelId; }
+        // Changing the id moves the entry; Empty unregisters it, and an id already taken leaves
+        // this object unregistered.
+        set {
+            guidToModelMap.Remove(_modelId);
+            _modelId = value;
+            if (_modelId != Guid.Empty && !guidToModelMap.ContainsKey(_modelId)) {
+                guidToModelMap.Add(_modelId, this);
+            }
+        }
+    }
+
+    public Model() {
+        if (guidToModelMap == null) {
+            guidToModelMap = new Dictionary<Guid, Model>();
+        }
+        _modelId = System.Guid.NewGuid();
+        guidToModelMap.Add(ModelID, this);
+    }
+
+    /// <summary>
+    /// Entries in the static map keep models reachable, so this runs only after an entry is gone.
+    /// </summary>
+    ~Model() {
+        guidToModelMap.Remove(ModelID);
+        ModelID = System.Guid.Empty;
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class PrefabFabrica<T>
+{
+    readonly GameObject prefab;
+    readonly Stack<T> pool = new Stack<T>();
+ 
+    public PrefabFabrica(GameObject originalPrefab)
+    {
+        prefab = originalPrefab;
+    }
+ 
+    /// <summary>
+    /// Reuses the most recently released instance first.
+    /// </summary>
+    public T GetInstance()
+    {
+        if (pool.Count > 0)
+        {
+            return pool.Pop();
+        }
+ 
+        GameObject newInstance = Object.Instantiate(prefab);
+		// Returns null when the prefab has no component of type T.
+		T instance = newInstance.GetComponent<T>();
+		
+		return instance;
+    }
+ 
+    public void ReleaseInstance(T component)
+    {
+        // The instance is not deactivated or reset here; the caller must do that.
+        pool.Push(component);
+    }
+ 
+}
