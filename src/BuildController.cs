@@ -8,7 +8,7 @@ using System.Linq;
 /// Building dialog: lays buildings out by index, tracks the selection and shows how many can be
 /// built.
 /// </summary>
-public class BuildController : ContextView, IDialog {
+public class BuildController : UIController, IDialog {
 	[SerializeField]
 	private Canvas buildingCanvas;
 	[SerializeField]
@@ -99,7 +99,7 @@ public class BuildController : ContextView, IDialog {
 		Hide ();
 	}
 
-	internal void Hide()
+	public override void Hide()
 	{
 		buildingCanvas.gameObject.SetActive (false);
 	}
@@ -221,7 +221,7 @@ public class BuildController : ContextView, IDialog {
 		UpdateButtons ();
 	}
 
-	public void ShowInQueue()
+	public override void ShowInQueue()
 	{
 		DialogCoroutine.Run (this);
 	}

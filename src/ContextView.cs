@@ -20,7 +20,7 @@ public abstract class ContextView : MonoBehaviour, IContextView {
         }
 	}
 
-	void Update()
+	protected virtual void Update()
 	{
 		if(IsDirty)
 		{

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Cult dialog: positions below 3 go in the first row, the rest in the second.
 /// </summary>
-public class CultController : ContextView, IDialog {
+public class CultController : UIController, IDialog {
 	[SerializeField]
 	private Canvas cultCanvas;
 	[SerializeField]
@@ -47,7 +47,7 @@ public class CultController : ContextView, IDialog {
         UpdateHonorButton();
 	}
 
-	internal void Hide()
+	public override void Hide()
 	{
 		cultCanvas.gameObject.SetActive (false);
 	}
@@ -108,7 +108,7 @@ public class CultController : ContextView, IDialog {
 		AvailableCultLabel.text = count.ToString ();
 	}
 
-	public void ShowInQueue()
+	public override void ShowInQueue()
 	{
 		DialogCoroutine.Run (this);
 	}

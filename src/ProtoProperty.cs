@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using MoonSharp.Interpreter;
 using UnityEngine;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// A savable snapshot of a MoonSharp value. type is kept so the value can be rebuilt.
@@ -36,6 +37,32 @@ public class ProtoProperty
 		{
 			value = dv.ToObject();
 		}
+	}
+
+	/// <summary>
+	/// Rebuilds the value the constructor captured. After a JSON load, tables and contexts arrive as
+	/// JSON tokens and numbers as long or double, so those are converted back first. A context comes
+	/// back as its ProtoContext, which the event later swaps for the live context.
+	/// </summary>
+	public DynValue ToDynValue(Script script)
+	{
+		if (type == DataType.Table)
+		{
+			var table = new Table(script);
+			var list = value as List<Tuple<ProtoProperty, ProtoProperty>>
+				?? JToken.FromObject(value).ToObject<List<Tuple<ProtoProperty, ProtoProperty>>>();
+			foreach (var pair in list)
+				table.Set(pair.First.ToDynValue(script), pair.Second.ToDynValue(script));
+			return DynValue.NewTable(table);
+		}
+		if (type == DataType.UserData)
+		{
+			if (value == null)
+				return DynValue.Nil;
+			var context = value as ProtoContext ?? JToken.FromObject(value).ToObject<ProtoContext>();
+			return UserData.Create(context);
+		}
+		return DynValue.FromObject(script, value);
 	}
 
 	public object value; //Значение

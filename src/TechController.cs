@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// Tech tree dialog. It lays techs out in a horizontal strip by Index, tracks the selected tech,
 /// and deducts its prices when it is explored.
 /// </summary>
-public class TechController : ContextView, IDialog
+public class TechController : UIController, IDialog
 {
     [SerializeField]
     private Canvas techCanvas;
@@ -87,7 +87,7 @@ public class TechController : ContextView, IDialog
         dummy.transform.localScale = Vector3.one;
     }
 
-    public void Hide()
+    public override void Hide()
     {
         techCanvas.gameObject.SetActive(false);
     }
@@ -150,7 +150,7 @@ public class TechController : ContextView, IDialog
         }
     }
 
-    public void ShowInQueue()
+    public override void ShowInQueue()
     {
         DialogCoroutine.Run(this);
     }

@@ -1,0 +1,5 @@
+public interface IAdsProvider
+{
+    void Initialize();
+    void ShowVideoAd();
+}

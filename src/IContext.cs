@@ -1,0 +1,4 @@
+public interface IContext
+{
+    void SubscribeView(IContextView view);
+}

@@ -1,0 +1,4 @@
+public interface IContextView
+{
+    void MarkDirty();
+}

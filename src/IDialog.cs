@@ -1,0 +1,5 @@
+public interface IDialog
+{
+    void Show();
+    bool IsActive();
+}

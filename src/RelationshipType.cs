@@ -1,0 +1,6 @@
+public enum RelationshipType
+{
+    Friendly,
+    Neutral,
+    Hostile
+}

@@ -1,0 +1,49 @@
+// Stand-in for Unity's UnityEngine.EventSystems: the EventSystem's selection, pointer event data and
+// the pointer handler interfaces that views implement (the host calls them; Unity cannot run here).
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : MonoBehaviour
+    {
+        private GameObject selected;
+
+        public GameObject currentSelectedGameObject { get { return selected; } }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            this.selected = selected;
+        }
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem)
+        {
+        }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+    }
+
+    public interface IEventSystemHandler
+    {
+    }
+
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+
+    public interface IPointerEnterHandler : IEventSystemHandler
+    {
+        void OnPointerEnter(PointerEventData eventData);
+    }
+
+    public interface IPointerExitHandler : IEventSystemHandler
+    {
+        void OnPointerExit(PointerEventData eventData);
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game through the host as a player would, in a fresh persistent-data folder, with the
+/// game's static state from any earlier test dropped first.
+/// </summary>
+public class TestGame : IDisposable
+{
+    public readonly Host Host;
+    public readonly string DataPath;
+
+    public TestGame(string dataPath = null)
+    {
+        DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", DataPath);
+        Engine.Reset();
+        foreach (var (type, field) in new[]
+        {
+            (typeof(GameModelProvider), "gameModel"), (typeof(GlobalState), "instance"),
+            (typeof(SaveLoadController), "saveCollection"), (typeof(GameEventController), "_instance"),
+        })
+        {
+            type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, null);
+        }
+        var queue = typeof(EffectQueue);
+        ((System.Collections.IList)queue.GetField("effectList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        queue.GetField("QueueFinished").SetValue(null, null);
+        Host = new Host();
+        Run("wait 2");
+    }
+
+    public string Run(string command)
+    {
+        return Host.Execute(command);
+    }
+
+    public string Screen
+    {
+        get { return Engine.DescribeScreen(); }
+    }
+
+    /// <summary>
+    /// From the main menu into a new game with the default bonuses.
+    /// </summary>
+    public void StartNewGame(string name = "Ann")
+    {
+        Run("click GUICanvas/Content/NewGame");
+        Run("type GUICanvas/StartBonus/BonusCanvas/Username " + name);
+        Run("click GUICanvas/StartBonus/BonusCanvas/Play");
+        Run("wait 6");
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+    }
+}
