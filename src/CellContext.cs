@@ -292,6 +292,11 @@ public class CellContext : Context
         }
         tasks.Remove(task);
         cell.Tasks.Remove(task.task);
+        // Without a task, only an explored cell without a cult keeps its workers.
+        if (!IsExplored || HasCult)
+        {
+            cell.WorkersCount = 0;
+        }
         UpdateProductivity();
         RunEvent(eventId);
         NotifySubscribers();

@@ -1,0 +1,211 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// J22–J24: worker cards dragged onto cells, the worker and warrior buttons, and cell tasks.
+/// </summary>
+public class WorkerTests
+{
+    const string CloseTutorial = "click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2";
+
+    static string Cell(string id)
+    {
+        return "Game/Map/Viewport/CellsContainer/" + id;
+    }
+
+    static TestGame NewGame()
+    {
+        var game = new TestGame();
+        game.StartNewGame();
+        game.Run(CloseTutorial);
+        game.Run("wait 1");
+        return game;
+    }
+
+    static void Drag(TestGame game, string from, string to)
+    {
+        game.Run("press " + from);
+        game.Run("release " + to);
+    }
+
+    static void EndTurn(TestGame game)
+    {
+        game.Run("click GUICanvas/Buttons/Turn");
+        game.Run("wait 4");
+    }
+
+    /// <summary>
+    /// The task the scripts give: one food per worker a turn, capacity 2.
+    /// </summary>
+    static CellTask Scouts(int complexity, int deadlineTurn)
+    {
+        var task = new CellTask();
+        task.Capacity = 2;
+        task.Complexity = complexity;
+        task.DeadlineTurn = deadlineTurn;
+        task.CancelableWhenEmpty = true;
+        task.FinalEventId = "scouts_return";
+        task.FailEventId = "scouts_lost";
+        task.CancelEventId = "scouts_recalled";
+        task.NotEnoughResourcesEventId = "scouts_hungry";
+        task.SourceTypeId = "tasks";
+        task.Prices["food"] = -1f;
+        return task;
+    }
+
+    [Fact]
+    public void DraggedCardsWorkTheCellsAndTheButtonsAddAndRemoveWorkers()
+    {
+        using (var game = NewGame())
+        {
+            var gc = GameContext.Current;
+            var food = gc.ResourcesContext["food"];
+            Drag(game, "GUICanvas/CardBox", Cell("NC6"));
+            Drag(game, "GUICanvas/CardBox", "GUICanvas/Buttons/Turn");
+            game.Run("wait 1");
+
+            Assert.Equal(1, gc.City.Cells["NC6"].WorkersCount);
+            Assert.Contains(Cell("NC6") + "/Label/Text: \"1/3\"", game.Screen);
+            Assert.Contains("ResourcePanelView_food/ProductivityLabel: \"+2\"", game.Screen);
+            Assert.Contains("FreeWorkersCount/Label: \"2\"", game.Screen);
+
+            float foodBefore = food.Count;
+            game.Run("click GUICanvas/Population/AddWorker");
+            Assert.Equal(4, gc.Population);
+            Assert.Equal(foodBefore - gc.WorkerPrice, food.Count);
+            game.Run("click GUICanvas/Population/KillWorker");
+            game.Run("wait 1");
+            Assert.Equal(3, gc.Population);
+            Assert.Contains("FreeWorkersCount/Label: \"2\"", game.Screen);
+
+            food.Count = gc.WorkerPrice - 1;
+            game.Run("wait 1");
+            Assert.Contains("GUICanvas/Population/AddWorker [button off]", game.Screen);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void ACellTakesNoMoreWorkersThanItsCapacityAndAFoggedOneNoneWithoutATask()
+    {
+        using (var game = NewGame())
+        {
+            var cells = GameContext.Current.City.Cells;
+            for (int i = 0; i < 3; i++)
+            {
+                Drag(game, "GUICanvas/CardBox", Cell("NC7"));
+            }
+            Assert.Equal(2, cells["NC7"].WorkersCount);
+            Assert.Equal(1, GameContext.Current.Population - GameContext.Current.BusyWorkers);
+            Assert.False(cells["NC7"].AddWorker());
+
+            Drag(game, "GUICanvas/CardBox", Cell("NC8"));
+            Assert.Equal(0, cells["NC8"].WorkersCount);
+
+            Drag(game, Cell("NC7") + "/Worker", Cell("NC6"));
+            Assert.Equal(1, cells["NC7"].WorkersCount);
+            Assert.Equal(1, cells["NC6"].WorkersCount);
+        }
+    }
+
+    [Fact]
+    public void LoweringThePopulationReleasesCityWorkersFirstAndNeverBuilders()
+    {
+        using (var game = NewGame())
+        {
+            var gc = GameContext.Current;
+            gc.Population = 5;
+            gc.City.Cells["NC6"].AddWorker();
+            gc.City.Cells["NC7"].AddWorker();
+            gc.Egypt.Cells["EG2"].AddWorker();
+            gc.StartBuilding(BuildingContext.GetLevel("granary_1"));
+            gc.CurrentBuilding.WorkersCount = 1;
+
+            gc.Population = 2;
+            Assert.Equal(0, gc.City.Cells["NC6"].WorkersCount);
+            Assert.Equal(0, gc.City.Cells["NC7"].WorkersCount);
+            Assert.Equal(1, gc.Egypt.Cells["EG2"].WorkersCount);
+
+            gc.Population = 0;
+            Assert.Equal(0, gc.Egypt.Cells["EG2"].WorkersCount);
+            Assert.Equal(1, gc.CurrentBuilding.WorkersCount);
+        }
+    }
+
+    [Fact]
+    public void ScoutsSentByTheGranaryExploreTheHillsOnceTheirWorkIsDone()
+    {
+        using (var game = NewGame())
+        {
+            var gc = GameContext.Current;
+            var hills = gc.City.Cells["NC8"];
+            // What a finished granary does (GameContext.CheckCurrentBuilding).
+            gc.Events["build_granary_1"].Set("granary_food", 5f);
+            gc.RunEvent("build_granary_1", gc.FindCell("NC6"));
+            game.Run("wait 4");
+            game.Run("click GUICanvas/FullScreen/FullScreenCanvas/Close");
+            game.Run("wait 2");
+            game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)#1/ButtonsGroup/DialogButton(Clone)");
+            game.Run("wait 1");
+            Assert.Equal(2, hills.CurrentCellTask.Complexity);
+
+            Drag(game, "GUICanvas/CardBox", Cell("NC8"));
+            Drag(game, "GUICanvas/CardBox", Cell("NC8"));
+            game.Run("wait 1");
+            Assert.Contains(Cell("NC8") + "/Label/Text: \"2/2\"", game.Screen);
+            Assert.Contains("ResourcePanelView_food/ProductivityLabel: \"-2\"", game.Screen);
+
+            EndTurn(game);
+            game.Run("wait 4");
+            Assert.True(hills.IsExplored);
+            Assert.Equal(0, hills.TasksCount);
+            Assert.Contains("Header: \"" + LocalizationManager.Get("scouts_return_header") + "\"", game.Screen);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void ATaskPastItsDeadlineFailsWithoutProgressAndStopsEating()
+    {
+        using (var game = NewGame())
+        {
+            var gc = GameContext.Current;
+            var hills = gc.City.Cells["NC8"];
+            var task = hills.AddTask(Scouts(5, gc.Turn));
+            hills.AddWorker();
+
+            EndTurn(game);
+            Assert.Equal(0, hills.TasksCount);
+            Assert.Equal(0, task.Progress);
+            Assert.Equal(0, hills.WorkersCount);
+            Assert.Equal(0f, gc.ResourcesContext["food"].Production);
+            Assert.Contains("Header: \"" + LocalizationManager.Get("scouts_lost_header") + "\"", game.Screen);
+        }
+    }
+
+    [Fact]
+    public void AnUnfedTaskStandsStillAndOneLeftEmptyIsCancelled()
+    {
+        using (var game = NewGame())
+        {
+            var gc = GameContext.Current;
+            var hills = gc.City.Cells["NC8"];
+            var task = hills.AddTask(Scouts(5, 0));
+            game.Run("wait 1");
+            Drag(game, "GUICanvas/CardBox", Cell("NC8"));
+            gc.ResourcesContext["food"].Count = 0;
+
+            EndTurn(game);
+            Assert.Equal(0, task.Progress);
+            Assert.Equal(1, hills.TasksCount);
+            Assert.Contains("Header: \"" + LocalizationManager.Get("scouts_hungry_header") + "\"", game.Screen);
+            game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)#1/ButtonsGroup/DialogButton(Clone)");
+            game.Run("wait 1");
+
+            Drag(game, Cell("NC8") + "/Worker", "GUICanvas/CardBox");
+            game.Run("wait 1");
+            Assert.Equal(0, hills.TasksCount);
+            Assert.Contains("Header: \"" + LocalizationManager.Get("scouts_recalled_header") + "\"", game.Screen);
+        }
+    }
+}
