@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Exit confirmation; Escape queues it through DialogCoroutine unless it is already open.
+/// Exit confirmation; Escape queues it through DialogCoroutine unless it is already queued or open.
 /// </summary>
 public class ConfirmationController : MonoBehaviour, IDialog  {
 	public Canvas ConfirmationCanvas;
@@ -9,7 +9,7 @@ public class ConfirmationController : MonoBehaviour, IDialog  {
 
 	void Update()
 	{
-		if(Input.GetKeyDown(KeyCode.Escape) && !ConfirmationCanvas.gameObject.activeSelf)
+		if(Input.GetKeyDown(KeyCode.Escape) && !inqueue)
 			ShowConfirmationDialog ();
 	}
 

@@ -125,7 +125,7 @@ public class EffectQueue : MonoBehaviour
 
     void Start()
     {
-        lockingCanvas.SetActive(false);
+        lockingCanvas.SetActive(IsRunning);
         buttonController = FindObjectOfType<ButtonsController>();
     }
 

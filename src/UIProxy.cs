@@ -73,12 +73,12 @@ public class UIProxy
     #region pause menu
     public void OpenPauseMenu()
     {
-        GameObject.Find("MenuCanvas").SetActive(true);
+        GameObject.FindObjectOfType<GameMenuController>().MenuCanvas.gameObject.SetActive(true);
     }
 
     public void ClosePauseMenu()
     {
-        GameObject.Find("MenuCanvas").SetActive(false);
+        GameObject.FindObjectOfType<GameMenuController>().MenuCanvas.gameObject.SetActive(false);
     }
     #endregion
     #region new-main

@@ -1,0 +1,123 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// J10 and J34: the end of a turn, and the HUD that shows its results.
+/// </summary>
+public class TurnTests
+{
+    /// <summary>
+    /// A new game with the tutorial's first dialog dismissed, so the turn button is free.
+    /// </summary>
+    internal static void StartPlaying(TestGame game)
+    {
+        game.StartNewGame();
+        game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
+        game.Run("wait 3");
+    }
+
+    internal static void EndTurn(TestGame game)
+    {
+        game.Run("click GUICanvas/Buttons/Turn");
+        game.Run("wait 6");
+    }
+
+    static int Shown(TestGame game, string path)
+    {
+        return int.Parse(Regex.Match(game.Screen, Regex.Escape(path) + ": \"([-+]?\\d+)\"").Groups[1].Value);
+    }
+
+    [Fact]
+    public void ThreeTurnsAddTheShownProductionAndFollowTheCalendar()
+    {
+        using (var game = new TestGame())
+        {
+            StartPlaying(game);
+            for (int i = 0; i < 2; i++)
+            {
+                game.Run("press GUICanvas/CardBox");
+                game.Run("release Game/Map/Viewport/CellsContainer/NC6");
+            }
+            game.Run("hover GUICanvas/Resources/ResourcePanelView_food");
+            Assert.Contains("<color=green>+4</color> from the fields", game.Screen);
+
+            const string food = "GUICanvas/Resources/ResourcePanelView_food/";
+            const string production = "GUICanvas/Resources/ResourcePanelView_production/";
+            int[] years = { 3099, 3050, 3049 };
+            for (int turn = 2; turn <= 4; turn++)
+            {
+                int foodBefore = Shown(game, food + "CountLabel");
+                int productionBefore = Shown(game, production + "CountLabel");
+                int foodShown = Shown(game, food + "ProductivityLabel");
+                int productionShown = Shown(game, production + "ProductivityLabel");
+                game.Run("click GUICanvas/Buttons/Turn");
+                game.Run("wait 0.5");
+                Assert.Contains("NextTurnPanel/Panel/MainLabel: \"Riverside, year " + years[turn - 2] + " BC\"", game.Screen);
+                Assert.Contains("NextTurnPanel/Panel/PopulationLabel: \"Free workers: 1\"", game.Screen);
+                Assert.Contains("Buttons/Turn/Label: \"Please wait...\"", game.Screen);
+                game.Run("wait 6");
+
+                Assert.Equal(turn, GameContext.Current.Turn);
+                Assert.Equal(years[turn - 2], GameContext.Current.Year);
+                Assert.Equal(foodBefore + foodShown, Shown(game, food + "CountLabel"));
+                Assert.Equal(productionBefore + productionShown, Shown(game, production + "CountLabel"));
+                Assert.Equal(foodBefore + foodShown, GameContext.Current.ResourcesContext["food"].Count);
+                Assert.Contains("Stats/TurnLabel: \"Turn " + turn + "\"", game.Screen);
+                Assert.Contains("Stats/YearLabel: \"Year " + years[turn - 2] + " BC\"", game.Screen);
+                if (turn == 3)
+                {
+                    // The tutorial ends here with a dialog; Close is its second button.
+                    game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
+                    game.Run("wait 3");
+                }
+            }
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheYearCountsDownPastZero()
+    {
+        using (var game = new TestGame())
+        {
+            StartPlaying(game);
+            GameModelProvider.GetGameModel().Year = 1;
+            EndTurn(game);
+
+            Assert.Equal(-1, GameContext.Current.Year);
+            Assert.Contains("Stats/YearLabel: \"Year 1 AD\"", game.Screen);
+        }
+    }
+
+    [Fact]
+    public void ABuildingThatProductionCannotFeedIsLockedForThatTurn()
+    {
+        using (var game = new TestGame())
+        {
+            StartPlaying(game);
+            var gc = GameContext.Current;
+            gc.StartBuilding(BuildingContext.GetLevel("granary_1"));
+            for (int i = 0; i < 2; i++)
+            {
+                game.Run("press GUICanvas/CardBox");
+                game.Run("release GUICanvas/CurrentBuilding");
+            }
+            var production = gc.ResourcesContext["production"];
+            production.Count = 1;
+            game.Run("wait 0.1");
+            Assert.Contains("ResourcePanelView_production/ProductivityLabel: \"-2\"", game.Screen);
+
+            EndTurn(game);
+            Assert.Equal(1f, production.Count);
+            Assert.Equal(0, gc.CurrentBuilding.Progress);
+            Assert.False(gc.CurrentBuilding.Source.Locked);
+
+            // Exactly enough stock: nothing is locked, and the stock reaches 0.
+            production.Count = 2;
+            EndTurn(game);
+            Assert.Equal(0f, production.Count);
+            Assert.Equal(2, gc.CurrentBuilding.Progress);
+        }
+    }
+}
