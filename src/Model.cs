@@ -38,7 +38,7 @@ public class Model {
         return res;
     }
 
-    [JsonIgnore]
+    [JsonProperty]
     public Guid ModelID {
         get { return _modelId; }
         // Changing the id moves the entry; Empty unregisters it, and an id already taken leaves
