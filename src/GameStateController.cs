@@ -224,6 +224,7 @@ public class GameStateController : MonoBehaviour
         if (con != null) {
             con.Hack = hack;
             con.gameObject.SetActive(true);
+            MainController.AddLoadingListener(con.OnLoadProgress);
         }
     }
 

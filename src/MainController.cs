@@ -16,7 +16,10 @@ public static class MainController
 
     public static void AddLoadingListener(Action<float> listener)
     {
-        listeners.Add(listener);
+        if (!listeners.Contains(listener))
+        {
+            listeners.Add(listener);
+        }
     }
 
     public static void RemoveLoadingListener(Action<float> listener)
