@@ -16,10 +16,7 @@ public static class MainController
 
     public static void AddLoadingListener(Action<float> listener)
     {
-        if (!listeners.Contains(listener))
-        {
-            listeners.Add(listener);
-        }
+        listeners.AddUniq(listener);
     }
 
     public static void RemoveLoadingListener(Action<float> listener)
