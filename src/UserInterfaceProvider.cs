@@ -52,8 +52,8 @@ public class UserInterfaceProvider : MonoBehaviour
     {
         EffectQueue.Add(() =>
         {
-            // Effects and notifications are both looked up in EventIcons, matched by event; with
-            // no match nothing happens.
+            // The effect is looked up in EventIcons, matched by event; with no match nothing
+            // happens.
             EventIconContext ec = gc.EventIcons.Icons.Find(i => i.Event.Event == e);
             if (ec != null)
             {
@@ -90,7 +90,7 @@ public class UserInterfaceProvider : MonoBehaviour
     {
         EffectQueue.Add(() =>
         {
-            EventIconContext ec = gc.EventIcons.Icons.Find(i => i.Event.Event == e);
+            EventIconContext ec = gc.NotificationIcons.Icons.Find(i => i.Event.Event == e);
             if (ec != null)
             {
                 gc.DeleteNotificationIcon(ec);

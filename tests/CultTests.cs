@@ -1,0 +1,96 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// J27: honouring a cult in the cults dialog, and the cult cells of the land map.
+/// </summary>
+public class CultTests
+{
+    const string Cults = "GUICanvas/Cults/CultCanvas/";
+    const string Sun = Cults + "FirstRow/CultView(Clone)";
+    const string Moon = Cults + "SecondRow/CultView(Clone)";
+    const string Effect = "GUICanvas/Effects/ContentObject/EventIconView(Clone)";
+
+    static void Honour(TestGame game, string cult)
+    {
+        game.Run("click GUICanvas/Buttons/Cults");
+        game.Run("wait 1");
+        game.Run("click " + cult);
+        game.Run("click " + Cults + "Honor");
+        game.Run("wait 2");
+    }
+
+    static void Turn(TestGame game)
+    {
+        game.Run("click GUICanvas/Buttons/Turn");
+        game.Run("wait 4");
+    }
+
+    [Fact]
+    public void HonouringTheSunPaysAndBlessesForThreeTurns()
+    {
+        using (var game = new TestGame())
+        {
+            game.StartNewGame();
+            game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
+            game.Run("wait 1");
+            var food = GameContext.Current.ResourcesContext["food"];
+            var sun = GameContext.Current.Cults["sun"];
+
+            game.Run("click GUICanvas/Buttons/Cults");
+            game.Run("wait 1");
+            game.Run("click " + Moon);
+            game.Run("hover " + Moon);
+            Assert.Contains(Cults + "Honor [button off]", game.Screen);
+            Assert.Contains("Needs: <color=red>Research bronze working.</color>", game.Screen);
+            game.Run("click " + Cults + "Close");
+
+            Honour(game, Sun);
+            Assert.Equal(38 - 5, food.Count);
+            Assert.True(sun.IsBlessingActive);
+            Assert.Contains(Effect + "/Duration/Label: \"3\"", game.Screen);
+
+            Turn(game);
+            Assert.Equal(33 + 2, food.Count);
+            Assert.Contains(Effect + "/Duration/Label: \"2\"", game.Screen);
+
+            // Honoured again during the blessing: the running one ends, the new one pays and lasts 3 turns.
+            Honour(game, Sun);
+            Assert.Equal(35 - 5, food.Count);
+            Assert.Contains(Effect + "/Duration/Label: \"3\"", game.Screen);
+            Assert.DoesNotContain(Effect + "#2", game.Screen);
+
+            // Turns 3 and 4 bring the tutorial's last dialog and the rating question.
+            for (int i = 0; i < 2; i++)
+            {
+                Turn(game);
+                game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
+                game.Run("wait 1");
+            }
+            Assert.True(sun.IsBlessingActive);
+            Turn(game);
+            Assert.False(sun.IsBlessingActive);
+            Assert.Equal(30 + 3 * 2, food.Count);
+            Assert.DoesNotContain(Effect, game.Screen);
+            Assert.True(GameContext.Current.WasEventEnded("cult_sun"));
+        }
+    }
+
+    [Fact]
+    public void ACultCellShowsTheTribeIconOnItsRelationshipColour()
+    {
+        using (var game = new TestGame())
+        {
+            game.StartNewGame();
+            GameContext.Current.SwitchToEgypt();
+            game.Run("wait 1");
+
+            var cell = GameContext.Current.Egypt.Cells["EG1"];
+            var icon = Engine.FindByPath("Game/Map/Viewport/CellsContainer/EG1").GetComponentInChildren<MapIconView>();
+            Assert.Equal("icon_tribe_hawk", icon.IconId);
+            var colours = new[] { "work_azure", "work_yellow", "work_red" };
+            Assert.Equal(colours[(int)cell.TribeRelationship], icon.BackgroundId);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
