@@ -164,10 +164,11 @@ namespace UnityEngine
         [SerializeField]
         private string m_Text = "";
 
+        /// <summary>A native string: null reads back as empty, as in Unity.</summary>
         public string text
         {
             get { return m_Text; }
-            set { m_Text = value; }
+            set { m_Text = value ?? ""; }
         }
     }
 

@@ -139,6 +139,7 @@ namespace UnityEngine.UI
         {
         }
 
+        [SerializeField]
         private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick
