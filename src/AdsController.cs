@@ -11,15 +11,17 @@ public class AdsController : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
+        adsProvider = InfoWrapper.IsMobile ? (IAdsProvider)new AppodealAdsProvider() : new FakeAdsProvider();
+        adsProvider.Initialize();
     }
 
 	void Start()
 	{
-		
+		GameContext.Current.OnTurn += Gc_OnTurn;
 	}
 
     private void Gc_OnTurn() {
-        if (GameContext.Current.Turn < 15 && GameContext.Current.Turn + 5 != 0)
+        if (GameContext.Current.Turn < 15 && GameContext.Current.Turn % 5 != 0)
             return;
         // At most one ad per 10 minutes, measured on the local clock.
         if ((System.DateTime.Now - lastAdsTime).TotalMinutes < 10)
