@@ -77,7 +77,7 @@ public class MapTests
             // scouts_return explored NC8 and moved the camera to it, as far as the top edge lets it.
             Assert.True(GameContext.Current.City.Cells["NC8"].IsExplored);
             Assert.All(fog, f => Assert.False(f.gameObject.activeSelf));
-            Assert.Matches("NC8/IconsArea/MapIcon\\(Clone\\)#1/Label/Text: \".*\\+2", game.Screen);
+            Assert.Contains(Cells + "NC8/IconsArea/MapIcon(Clone)#1/Label/Text: \"1\"", game.Screen);
             Assert.InRange(hills.position.x, -0.1f, 0.1f);
             Assert.InRange(hills.position.y, 0, 3);
             Assert.Contains(LocalizationManager.Get("scouts_return_header"), game.Screen);
