@@ -6,19 +6,10 @@ using Xunit;
 /// </summary>
 public class BuildingTests
 {
-    const string CloseTutorial = "click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2";
     const string Canvas = "GUICanvas/Buildings/BuildingCanvas/";
     const string Granary = Canvas + "Scroll/Viewport/Content/BuildingView(Clone)#1";
     const string Forge = Canvas + "Scroll/Viewport/Content/BuildingView(Clone)#2";
 
-    static TestGame NewGame()
-    {
-        var game = new TestGame();
-        game.StartNewGame();
-        game.Run(CloseTutorial);
-        game.Run("wait 1");
-        return game;
-    }
 
     static void AddBuilders(TestGame game, int count)
     {
@@ -39,7 +30,7 @@ public class BuildingTests
     [Fact]
     public void AGranaryBuiltByTwoWorkersRunsItsLevelEventAndOffersTheNextLevel()
     {
-        using (var game = NewGame())
+        using (var game = TestGame.Playing())
         {
             var gc = GameContext.Current;
             gc.Techs["pottery"].Explored = true;
@@ -72,7 +63,7 @@ public class BuildingTests
     [Fact]
     public void ABuildingWaitsForItsTechsAndForTheOneInProgressUntilThatIsCancelled()
     {
-        using (var game = NewGame())
+        using (var game = TestGame.Playing())
         {
             var gc = GameContext.Current;
             var forge = gc.Buildings["forge"];
@@ -105,7 +96,7 @@ public class BuildingTests
     [Fact]
     public void EachBuilderAddsOneATurnButNoneInATurnWithoutEnoughProduction()
     {
-        using (var game = NewGame())
+        using (var game = TestGame.Playing())
         {
             var gc = GameContext.Current;
             var production = gc.ResourcesContext["production"];

@@ -31,9 +31,7 @@ public class CultTests
     {
         using (var game = new TestGame())
         {
-            game.StartNewGame();
-            game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-            game.Run("wait 1");
+            game.StartPlaying();
             var food = GameContext.Current.ResourcesContext["food"];
             var sun = GameContext.Current.Cults["sun"];
 

@@ -8,14 +8,6 @@ using Xunit;
 /// </summary>
 public class EventLifeCycleTests
 {
-    static TestGame Start()
-    {
-        var game = new TestGame();
-        game.StartNewGame();
-        game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-        game.Run("wait 1");
-        return game;
-    }
 
     static void Turn(TestGame game)
     {
@@ -43,7 +35,7 @@ public class EventLifeCycleTests
     [Fact]
     public void AnEventWaitsForCanWeStartAndBeginsOnce()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             var e = Script("probe", @"
                 begun = 0
@@ -71,7 +63,7 @@ public class EventLifeCycleTests
     [Fact]
     public void StepsCountTheDurationDownThenEndRunsAndNextQueuesTheFollowUp()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             var e = Script("probe", @"
                 steps = 0
@@ -106,7 +98,7 @@ public class EventLifeCycleTests
     [Fact]
     public void IsEndedKeepsAnEventRunningUntilItSaysSo()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             var e = Script("probe", "done = false\nfunction IsEnded() return done end");
             GameContext.Current.RunEvent("probe");
@@ -123,7 +115,7 @@ public class EventLifeCycleTests
     [Fact]
     public void ScriptErrorsInTheChecksAreLoggedAndLetTheEventGo()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             var e = Script("probe", @"
                 function CanWeStart() error('no start') end
@@ -139,7 +131,7 @@ public class EventLifeCycleTests
     [Fact]
     public void AFinishedUnreferencedEventIsUnloadedAndComesBackFresh()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             var kept = Script("probe", "");
             GameContext.Current.RunEvent("probe");

@@ -16,13 +16,12 @@ public class EventPresentationTests
 
     static TestGame Start(bool skipTutorial = true)
     {
-        var game = new TestGame();
-        game.StartNewGame();
         if (skipTutorial)
         {
-            game.Run("click " + Top + "ButtonsGroup/DialogButton(Clone)#2");
-            game.Run("wait 1");
+            return TestGame.Playing();
         }
+        var game = new TestGame();
+        game.StartNewGame();
         return game;
     }
 

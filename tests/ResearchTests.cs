@@ -13,10 +13,7 @@ public class ResearchTests
 
     static TestGame StartAndOpenTechs()
     {
-        var game = new TestGame();
-        game.StartNewGame();
-        game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-        game.Run("wait 1");
+        var game = TestGame.Playing();
         game.Run("click GUICanvas/Buttons/Techs");
         game.Run("wait 1");
         return game;

@@ -35,9 +35,7 @@ public class SettingsTests
             Assert.Contains("GUICanvas/Settings/UseOptimization [toggle on]", game.Screen);
 
             game.Run("click GUICanvas/Settings/Close");
-            game.StartNewGame();
-            game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-            game.Run("wait 1");
+            game.StartPlaying();
             game.Run("click GUICanvas/Buttons/Menu");
             game.Run("wait 1");
             game.Run("click GUICanvas/GameMenu/MenuCanvas/Settings");

@@ -56,6 +56,24 @@ public class TestGame : IDisposable
         Run("wait 6");
     }
 
+    /// <summary>
+    /// A new game with the tutorial's first dialog closed ("I know the way"), so the turn button is
+    /// free.
+    /// </summary>
+    public void StartPlaying()
+    {
+        StartNewGame();
+        Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
+        Run("wait 1");
+    }
+
+    public static TestGame Playing()
+    {
+        var game = new TestGame();
+        game.StartPlaying();
+        return game;
+    }
+
     public void Dispose()
     {
         Engine.Reset();

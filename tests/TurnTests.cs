@@ -12,9 +12,8 @@ public class TurnTests
     /// </summary>
     internal static void StartPlaying(TestGame game)
     {
-        game.StartNewGame();
-        game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-        game.Run("wait 3");
+        game.StartPlaying();
+        game.Run("wait 2");
     }
 
     internal static void EndTurn(TestGame game)

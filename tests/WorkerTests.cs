@@ -6,21 +6,12 @@ using Xunit;
 /// </summary>
 public class WorkerTests
 {
-    const string CloseTutorial = "click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2";
 
     static string Cell(string id)
     {
         return "Game/Map/Viewport/CellsContainer/" + id;
     }
 
-    static TestGame NewGame()
-    {
-        var game = new TestGame();
-        game.StartNewGame();
-        game.Run(CloseTutorial);
-        game.Run("wait 1");
-        return game;
-    }
 
     static void Drag(TestGame game, string from, string to)
     {
@@ -56,7 +47,7 @@ public class WorkerTests
     [Fact]
     public void DraggedCardsWorkTheCellsAndTheButtonsAddAndRemoveWorkers()
     {
-        using (var game = NewGame())
+        using (var game = TestGame.Playing())
         {
             var gc = GameContext.Current;
             var food = gc.ResourcesContext["food"];
@@ -88,7 +79,7 @@ public class WorkerTests
     [Fact]
     public void ACellTakesNoMoreWorkersThanItsCapacityAndAFoggedOneNoneWithoutATask()
     {
-        using (var game = NewGame())
+        using (var game = TestGame.Playing())
         {
             var cells = GameContext.Current.City.Cells;
             for (int i = 0; i < 3; i++)
@@ -111,7 +102,7 @@ public class WorkerTests
     [Fact]
     public void LoweringThePopulationReleasesCityWorkersFirstAndNeverBuilders()
     {
-        using (var game = NewGame())
+        using (var game = TestGame.Playing())
         {
             var gc = GameContext.Current;
             gc.Population = 5;
@@ -135,7 +126,7 @@ public class WorkerTests
     [Fact]
     public void ScoutsSentByTheGranaryExploreTheHillsOnceTheirWorkIsDone()
     {
-        using (var game = NewGame())
+        using (var game = TestGame.Playing())
         {
             var gc = GameContext.Current;
             var hills = gc.City.Cells["NC8"];
@@ -167,7 +158,7 @@ public class WorkerTests
     [Fact]
     public void ATaskPastItsDeadlineFailsWithoutProgressAndStopsEating()
     {
-        using (var game = NewGame())
+        using (var game = TestGame.Playing())
         {
             var gc = GameContext.Current;
             var hills = gc.City.Cells["NC8"];
@@ -186,7 +177,7 @@ public class WorkerTests
     [Fact]
     public void AnUnfedTaskStandsStillAndOneLeftEmptyIsCancelled()
     {
-        using (var game = NewGame())
+        using (var game = TestGame.Playing())
         {
             var gc = GameContext.Current;
             var hills = gc.City.Cells["NC8"];
