@@ -28,9 +28,19 @@ public class TestGame : IDisposable
         {
             type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, null);
         }
-        var queue = typeof(EffectQueue);
-        ((System.Collections.IList)queue.GetField("effectList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        queue.GetField("QueueFinished").SetValue(null, null);
+        // The effect queue's lists are static and outlive its scene.
+        foreach (var list in new[] { "effectList", "afterEffectList" })
+        {
+            var queued = typeof(EffectQueue).GetField(list, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            queued.GetType().GetMethod("Clear").Invoke(queued, null);
+        }
+        typeof(EffectQueue).GetField("QueueFinished").SetValue(null, null);
+        // A dialog left open when an earlier test ended would still count as shown.
+        typeof(EventDialogController).GetProperty("isDialogShown").SetValue(null, false);
+        typeof(DialogCoroutine).GetProperty("isDialogShown").SetValue(null, false);
+        // The models of earlier games unregister themselves in their finalizers: let that happen now.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
         Host = new Host();
         Run("wait 2");
     }
