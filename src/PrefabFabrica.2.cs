@@ -12,13 +12,17 @@ public class PrefabFabrica<T>
     }
  
     /// <summary>
-    /// Reuses the most recently released instance first.
+    /// Reuses the most recently released instance first, passing over those destroyed since.
     /// </summary>
     public T GetInstance()
     {
-        if (pool.Count > 0)
+        while (pool.Count > 0)
         {
-            return pool.Pop();
+            T pooled = pool.Pop();
+            if (pooled as Object != null)
+            {
+                return pooled;
+            }
         }
  
         GameObject newInstance = Object.Instantiate(prefab);

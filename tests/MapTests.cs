@@ -82,6 +82,14 @@ public class MapTests
             Assert.InRange(hills.position.y, 0, 3);
             Assert.Contains(LocalizationManager.Get("scouts_return_header"), game.Screen);
             Assert.Empty(Engine.Errors);
+
+            // After a quickload the cells show the same icons, none of them destroyed with the old scene.
+            string icons = string.Join("\n", game.Screen.Split('\n').Where(l => l.StartsWith(Cells)));
+            game.Run("key F5");
+            game.Run("key F9");
+            game.Run("wait 8");
+            Assert.Equal(icons, string.Join("\n", game.Screen.Split('\n').Where(l => l.StartsWith(Cells))));
+            Assert.DoesNotContain("\n: ", "\n" + game.Screen);
         }
     }
 }
