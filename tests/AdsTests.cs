@@ -18,12 +18,12 @@ public class AdsTests
             {
                 game.StartNewGame();
                 Assert.Contains("Appodeal.initialize(", log.ToString());
-                TurnsThroughDialogs.Close(game);
+                game.CloseDialogs();
                 var adTurns = new List<int>();
                 for (int turn = 2; turn <= 10; turn++)
                 {
                     int shown = Shown(log);
-                    TurnsThroughDialogs.EndTurn(game);
+                    game.EndTurn();
                     Assert.Equal(turn, GameContext.Current.Turn);
                     if (Shown(log) > shown)
                     {

@@ -10,23 +10,6 @@ public class BuildingTests
     const string Granary = Canvas + "Scroll/Viewport/Content/BuildingView(Clone)#1";
     const string Forge = Canvas + "Scroll/Viewport/Content/BuildingView(Clone)#2";
 
-
-    static void AddBuilders(TestGame game, int count)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            game.Run("press GUICanvas/CardBox");
-            game.Run("release GUICanvas/CurrentBuilding");
-        }
-        game.Run("wait 1");
-    }
-
-    static void EndTurn(TestGame game)
-    {
-        game.Run("click GUICanvas/Buttons/Turn");
-        game.Run("wait 4");
-    }
-
     [Fact]
     public void AGranaryBuiltByTwoWorkersRunsItsLevelEventAndOffersTheNextLevel()
     {
@@ -41,13 +24,14 @@ public class BuildingTests
             Assert.Contains("GUICanvas/Buildings/Available/Label: \"1\"", game.Screen);
             game.Run("click " + Granary);
             game.Run("click " + Canvas + "Build");
-            AddBuilders(game, 2);
+            game.Drag("GUICanvas/CardBox", "GUICanvas/CurrentBuilding", 2);
+            game.Run("wait 1");
             Assert.Contains("GUICanvas/CurrentBuilding/TimeLabel/Label: \"2\"", game.Screen);
             Assert.Contains("GUICanvas/CurrentBuilding/WorkersCountLabel/Label: \"2/2\"", game.Screen);
             Assert.Contains("GUICanvas/CurrentBuilding/ProductionLabel/Label: \"<color=red>-2</color>\"", game.Screen);
 
-            EndTurn(game);
-            EndTurn(game);
+            game.EndTurn(false);
+            game.EndTurn(false);
             game.Run("wait 4");
             var granary = gc.Buildings["granary"];
             Assert.True(BuildingContext.GetLevel("granary_1").Builded);
@@ -101,15 +85,15 @@ public class BuildingTests
             var gc = GameContext.Current;
             var production = gc.ResourcesContext["production"];
             gc.StartBuilding(BuildingContext.GetLevel("granary_1"));
-            AddBuilders(game, 2);
+            game.Drag("GUICanvas/CardBox", "GUICanvas/CurrentBuilding", 2);
 
             production.Count = 1;
-            EndTurn(game);
+            game.EndTurn();
             Assert.Equal(0, gc.CurrentBuilding.Progress);
             Assert.Equal(1f, production.Count);
 
             production.Count = 10;
-            EndTurn(game);
+            game.EndTurn();
             Assert.Equal(2, gc.CurrentBuilding.Progress);
             Assert.Equal(8f, production.Count);
             Assert.Contains("GUICanvas/CurrentBuilding/TimeLabel/Label: \"1\"", game.Screen);

@@ -20,12 +20,6 @@ public class CultTests
         game.Run("wait 2");
     }
 
-    static void Turn(TestGame game)
-    {
-        game.Run("click GUICanvas/Buttons/Turn");
-        game.Run("wait 4");
-    }
-
     [Fact]
     public void HonouringTheSunPaysAndBlessesForThreeTurns()
     {
@@ -48,7 +42,7 @@ public class CultTests
             Assert.True(sun.IsBlessingActive);
             Assert.Contains(Effect + "/Duration/Label: \"3\"", game.Screen);
 
-            Turn(game);
+            game.EndTurn();
             Assert.Equal(33 + 2, food.Count);
             Assert.Contains(Effect + "/Duration/Label: \"2\"", game.Screen);
 
@@ -58,15 +52,11 @@ public class CultTests
             Assert.Contains(Effect + "/Duration/Label: \"3\"", game.Screen);
             Assert.DoesNotContain(Effect + "#2", game.Screen);
 
-            // Turns 3 and 4 bring the tutorial's last dialog and the rating question.
-            for (int i = 0; i < 2; i++)
-            {
-                Turn(game);
-                game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-                game.Run("wait 1");
-            }
+            // Turns 3 and 4 bring the tutorial's last dialog and the rating question, closed here.
+            game.EndTurn();
+            game.EndTurn();
             Assert.True(sun.IsBlessingActive);
-            Turn(game);
+            game.EndTurn();
             Assert.False(sun.IsBlessingActive);
             Assert.Equal(30 + 3 * 2, food.Count);
             Assert.DoesNotContain(Effect, game.Screen);

@@ -9,12 +9,6 @@ using Xunit;
 public class EventLifeCycleTests
 {
 
-    static void Turn(TestGame game)
-    {
-        game.Run("click GUICanvas/Buttons/Turn");
-        game.Run("wait 4");
-    }
-
     /// <summary>
     /// An event with this script, known to the game as a loaded event would be. It is kept loaded,
     /// so that its globals can be read after it has finished.
@@ -47,7 +41,7 @@ public class EventLifeCycleTests
             Assert.Equal(EventState.Waiting, e.State);
             Assert.Equal(0, Number(e, "begun"));
 
-            Turn(game);
+            game.EndTurn();
             Assert.Equal(EventState.Run, e.State);
             Assert.Equal(1, Number(e, "begun"));
             Assert.True(GameEventController.Instance.IsEventActive("probe"));
@@ -77,14 +71,14 @@ public class EventLifeCycleTests
             game.Run("wait 1");
             Assert.Equal(2, e.Duration);
 
-            Turn(game);
+            game.EndTurn();
             Assert.Equal(1, Number(e, "steps"));
             Assert.Equal(1, e.Duration);
             Assert.Equal(EventState.Run, e.State);
             Assert.False(next.Get("begun").Boolean);
 
             // Without an IsEnded function the event ends once Duration is down to 0.
-            Turn(game);
+            game.EndTurn();
             Assert.Equal(2, Number(e, "steps"));
             Assert.Equal(EventState.Finished, e.State);
             Assert.True(e.Get("ended").Boolean);
@@ -103,11 +97,11 @@ public class EventLifeCycleTests
             var e = Script("probe", "done = false\nfunction IsEnded() return done end");
             GameContext.Current.RunEvent("probe");
             game.Run("wait 1");
-            Turn(game);
+            game.EndTurn();
             Assert.Equal(EventState.Run, e.State);
 
             e.Set("done", true);
-            Turn(game);
+            game.EndTurn();
             Assert.Equal(EventState.Finished, e.State);
         }
     }
@@ -135,15 +129,7 @@ public class EventLifeCycleTests
         {
             var kept = Script("probe", "");
             GameContext.Current.RunEvent("probe");
-            game.Run("click GUICanvas/Buttons/Techs");
-            game.Run("wait 1");
-            game.Run("click GUICanvas/Techs/TechCanvas/Scroll/Viewport/Content/TechView(Clone)#1");
-            game.Run("click GUICanvas/Techs/TechCanvas/Explore");
-            game.Run("wait 2");
-            game.Run("click GUICanvas/EventDialog/Content/TechLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-            game.Run("wait 1");
-            game.Run("click GUICanvas/Buildings/BuildingCanvas/Close");
-            game.Run("wait 1");
+            game.ResearchPottery();
             var map = GameModelProvider.GetGameModel().AllEvents.map;
             Assert.Equal(EventState.Finished, map["tech_pottery"].State);
             Assert.True(map["tech_pottery"].Get("done").Boolean);
@@ -152,7 +138,7 @@ public class EventLifeCycleTests
             // The contexts that referenced them are gone once collected.
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
-            Turn(game);
+            game.EndTurn();
             Assert.Null(map["tech_pottery"]);
             Assert.Same(kept, map["probe"]);
 

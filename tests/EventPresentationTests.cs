@@ -12,45 +12,6 @@ public class EventPresentationTests
     const string War = Content + "WarLayout(Clone)/";
     const string Effect = "GUICanvas/Effects/ContentObject/EventIconView(Clone)";
     const string Notification = "GUICanvas/Notifications/ContentObject/EventIconView(Clone)";
-    const string TechView = "GUICanvas/Techs/TechCanvas/Scroll/Viewport/Content/TechView(Clone)#";
-
-    static TestGame Start(bool skipTutorial = true)
-    {
-        if (skipTutorial)
-        {
-            return TestGame.Playing();
-        }
-        var game = new TestGame();
-        game.StartNewGame();
-        return game;
-    }
-
-    static void Explore(TestGame game, int tech)
-    {
-        game.Run("click GUICanvas/Buttons/Techs");
-        game.Run("wait 1");
-        game.Run("click " + TechView + tech);
-        game.Run("click GUICanvas/Techs/TechCanvas/Explore");
-        game.Run("wait 2");
-    }
-
-    /// <summary>
-    /// Pottery researched and its jars traded; the buildings dialog it opens is closed.
-    /// </summary>
-    static void ResearchPottery(TestGame game)
-    {
-        Explore(game, 1);
-        game.Run("click " + Content + "TechLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-        game.Run("wait 1");
-        game.Run("click GUICanvas/Buildings/BuildingCanvas/Close");
-        game.Run("wait 1");
-    }
-
-    static void Turn(TestGame game)
-    {
-        game.Run("click GUICanvas/Buttons/Turn");
-        game.Run("wait 4");
-    }
 
     static string Functions(string name)
     {
@@ -60,8 +21,9 @@ public class EventPresentationTests
     [Fact]
     public void TheTutorialDialogsAnswerTheirButtons()
     {
-        using (var game = Start(false))
+        using (var game = new TestGame())
         {
+            game.StartNewGame();
             Assert.Contains(Top + "Header: \"Welcome, ruler\"", game.Screen);
             Assert.Contains("GUICanvas/Buttons/Turn/Label: \"Close the dialog first\"", game.Screen);
 
@@ -84,11 +46,11 @@ public class EventPresentationTests
     [Fact]
     public void ALockedChoiceStaysShutAndAChoiceThatKeepsTheDialogHidesItItself()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             const string Tech = Content + "TechLayout(Clone)/ButtonsGroup/DialogButton(Clone)#";
             GameContext.Current.ResourcesContext["production"].Count = 7;
-            Explore(game, 1);
+            game.Explore(1);
             // 2 production left: trading the jars (-3) is locked.
             Assert.Contains(Tech + "1 [button on]", game.Screen);
             Assert.Contains(Tech + "2 [button off]", game.Screen);
@@ -105,7 +67,7 @@ public class EventPresentationTests
     [Fact]
     public void TheOverpopulationDialogShowsTwoFrescosAndSendsPeopleAway()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             const string Raid = Content + "RaidLayout(Clone)/";
             for (int i = 0; i < 4; i++)
@@ -127,7 +89,7 @@ public class EventPresentationTests
     [Fact]
     public void EffectAndNotificationIconsAnswerTheirClicks()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             game.Run("click GUICanvas/Buttons/Cults");
             game.Run("wait 1");
@@ -144,7 +106,7 @@ public class EventPresentationTests
             game.Run("click " + Top + "ButtonsGroup/DialogButton(Clone)");
             game.Run("wait 1");
 
-            Turn(game);
+            game.EndTurn();
             Assert.Contains(Notification + "/Tooltip/Text: \"It is raining.\"", game.Screen);
             game.Run("click " + Notification);
             game.Run("wait 2");
@@ -158,9 +120,9 @@ public class EventPresentationTests
     [Fact]
     public void AScriptDeletesItsNotificationWithoutAClick()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
-            Turn(game);
+            game.EndTurn();
             Assert.Contains(Notification, game.Screen);
 
             GameContext.Current.Events["calendar"].SafeCall("OnRainNotice");
@@ -173,10 +135,10 @@ public class EventPresentationTests
     [Fact]
     public void TheRaidersBattleRunsToItsResult()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
-            ResearchPottery(game);
-            Explore(game, 2);
+            game.ResearchPottery();
+            game.Explore(2);
             // The battle waits in the queue until the techs dialog is closed.
             Assert.DoesNotContain(War, game.Screen);
             game.Run("click GUICanvas/Techs/TechCanvas/Close");
@@ -211,10 +173,10 @@ public class EventPresentationTests
     [Fact]
     public void RetreatingFromTheBattleHidesItAsLost()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
-            ResearchPottery(game);
-            Explore(game, 2);
+            game.ResearchPottery();
+            game.Explore(2);
             game.Run("click GUICanvas/Techs/TechCanvas/Close");
             game.Run("wait 2");
             game.Run("click " + War + "ButtonsGroup/DialogButton(Clone)#1");
@@ -230,11 +192,11 @@ public class EventPresentationTests
     [Fact]
     public void TheScoresScreenCountsTheQuests()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             const string Scores = Content + "ScoresLayout(Clone)/";
             const string Row = Scores + "QuestsContainer/ChallengeRow(Clone)#";
-            ResearchPottery(game);
+            game.ResearchPottery();
             game.Run("click GUICanvas/Buttons/Menu");
             game.Run("wait 1");
             game.Run("click GUICanvas/GameMenu/MenuCanvas/Exit");
@@ -262,22 +224,18 @@ public class EventPresentationTests
     [Fact]
     public void TheBuiltGranaryShowsItsPicture()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             const string Picture = "GUICanvas/FullScreen/FullScreenCanvas/";
-            Explore(game, 1);
+            game.Explore(1);
             game.Run("click " + Content + "TechLayout(Clone)/ButtonsGroup/DialogButton(Clone)#1");
             game.Run("wait 2");
             game.Run("click GUICanvas/Buildings/BuildingCanvas/Scroll/Viewport/Content/BuildingView(Clone)#1");
             game.Run("click GUICanvas/Buildings/BuildingCanvas/Build");
             game.Run("wait 2");
-            for (int i = 0; i < 2; i++)
-            {
-                game.Run("press GUICanvas/CardBox");
-                game.Run("release GUICanvas/CurrentBuilding");
-            }
-            Turn(game);
-            Turn(game);
+            game.Drag("GUICanvas/CardBox", "GUICanvas/CurrentBuilding", 2);
+            game.EndTurn(false);
+            game.EndTurn(false);
             game.Run("wait 4");
 
             Assert.Contains(Picture + "Text: \"The granary stands. It holds 5 food.\"", game.Screen);
@@ -293,7 +251,7 @@ public class EventPresentationTests
     [Fact]
     public void TheTutorialLocksTheLandMapUntilItEndsAndThenShowsIt()
     {
-        using (var game = Start())
+        using (var game = TestGame.Playing())
         {
             game.Run("hover GUICanvas/Buttons/Turn");
             Assert.Contains("GUICanvas/Buttons/Egypt [button off]", game.Screen);
@@ -301,8 +259,8 @@ public class EventPresentationTests
             Assert.Contains("GUICanvas/Buttons/Turn/Label: \"First turn\"", game.Screen);
             Assert.Contains("GUICanvas/Buttons/Turn/Tooltip/Text: \"Ends the turn: the workers gather, and the year goes by.\"", game.Screen);
 
-            Turn(game);
-            Turn(game);
+            game.EndTurn();
+            game.EndTurn(false);
             Assert.Contains("GUICanvas/Buttons/Egypt [button on]", game.Screen);
             game.Run("click " + Top + "ButtonsGroup/DialogButton(Clone)#1");
             game.Run("wait 3");

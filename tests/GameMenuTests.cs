@@ -13,14 +13,10 @@ public class GameMenuTests
     [Fact]
     public void ExitOnTurnThreeShowsTheScoresThenTheMainMenu()
     {
-        using (var game = new TestGame())
+        using (var game = TestGame.Playing())
         {
-            TurnTests.StartPlaying(game);
-            TurnTests.EndTurn(game);
-            TurnTests.EndTurn(game);
-            // Closes the dialog the tutorial ends with.
-            game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-            game.Run("wait 3");
+            game.EndTurn();
+            game.EndTurn();
             Assert.Equal(3, GameContext.Current.Turn);
             game.Run("click GUICanvas/Buttons/Menu");
             game.Run("wait 1");
@@ -52,7 +48,7 @@ public class GameMenuTests
             game.Run("wait 6");
             game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
             game.Run("wait 3");
-            TurnTests.EndTurn(game);
+            game.EndTurn();
             game.Run("click GUICanvas/Buttons/Menu");
             game.Run("wait 1");
             game.Run(Menu + "NewGame");
@@ -74,9 +70,8 @@ public class GameMenuTests
     [Fact]
     public void EscapeQueuesOneConfirmationAndItsYesShowsTheScores()
     {
-        using (var game = new TestGame())
+        using (var game = TestGame.Playing())
         {
-            TurnTests.StartPlaying(game);
             game.Run("click GUICanvas/Buttons/Menu");
             game.Run("wait 1");
             // Pressed twice while the open menu holds the queue: one confirmation follows it.

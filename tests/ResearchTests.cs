@@ -62,12 +62,8 @@ public class ResearchTests
             Assert.Contains(Techs + "Explore [button off]", game.Screen);
             Assert.Contains("Needs: <color=red>Pottery </color>", game.Screen);
 
-            game.Run("click " + Pottery);
-            game.Run("click " + Techs + "Explore");
-            game.Run("wait 2");
-            game.Run("click GUICanvas/EventDialog/Content/TechLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-            game.Run("wait 1");
-            game.Run("click GUICanvas/Buildings/BuildingCanvas/Close");
+            game.Run("click " + Techs + "Close");
+            game.ResearchPottery();
             game.Run("click GUICanvas/Buttons/Techs");
             game.Run("wait 1");
 

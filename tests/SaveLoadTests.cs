@@ -7,20 +7,7 @@ using Xunit;
 /// </summary>
 public class SaveLoadTests
 {
-    const string Dialog = "GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)";
     const string Slots = "GUICanvas/SaveLoad/Slots/SaveLoadView(Clone)";
-
-    static void Turn(TestGame game)
-    {
-        game.Run("click GUICanvas/Buttons/Turn");
-        game.Run("wait 10");
-    }
-
-    static void CloseDialog(TestGame game)
-    {
-        game.Run("click " + Dialog + "#2");
-        game.Run("wait 1");
-    }
 
     /// <summary>
     /// A new game with the welcome closed, the granary in progress, a builder on it and a worker
@@ -28,14 +15,11 @@ public class SaveLoadTests
     /// </summary>
     static void StartPlaying(TestGame game)
     {
-        game.StartNewGame();
-        CloseDialog(game);
+        game.StartPlaying();
         GameContext.Current.StartBuilding(BuildingContext.GetLevel("granary_1"));
         game.Run("wait 1");
-        game.Run("press GUICanvas/CardBox");
-        game.Run("release Game/Map/Viewport/CellsContainer/NC6");
-        game.Run("press GUICanvas/CardBox");
-        game.Run("release GUICanvas/CurrentBuilding");
+        game.Drag("GUICanvas/CardBox", "Game/Map/Viewport/CellsContainer/NC6");
+        game.Drag("GUICanvas/CardBox", "GUICanvas/CurrentBuilding");
     }
 
     static string State()
@@ -60,9 +44,8 @@ public class SaveLoadTests
         using (var game = new TestGame())
         {
             StartPlaying(game);
-            Turn(game);
-            Turn(game);
-            CloseDialog(game);
+            game.EndTurn();
+            game.EndTurn();
             var saved = State();
             OpenPanel(game, "Save");
             game.Run("click " + Slots + "#3");
@@ -74,15 +57,10 @@ public class SaveLoadTests
             game.Run("click GUICanvas/SaveLoad/Close");
             game.Run("click GUICanvas/GameMenu/MenuCanvas/Continue");
             game.Run("wait 1");
-            Turn(game);
+            game.EndTurn();
             var next = State();
-            CloseDialog(game);
-            Turn(game);
+            game.EndTurn();
             Assert.Equal(5, GameContext.Current.Turn);
-            game.Run("click GUICanvas/FullScreen/FullScreenCanvas/Close");
-            game.Run("wait 3");
-            game.Run("click " + Dialog);
-            game.Run("wait 1");
 
             OpenPanel(game, "Load");
             game.Run("click " + Slots + "#3");
@@ -92,7 +70,7 @@ public class SaveLoadTests
 
             Assert.Equal(saved, State());
             Assert.Contains("GUICanvas/Stats/TurnLabel: \"Turn 3\"", game.Screen);
-            Turn(game);
+            game.EndTurn();
             Assert.Equal(next, State());
             Assert.Empty(Engine.Errors);
         }
@@ -112,7 +90,7 @@ public class SaveLoadTests
             game.Run("click GUICanvas/SaveLoad/Close");
             game.Run("click GUICanvas/GameMenu/MenuCanvas/Continue");
             game.Run("wait 1");
-            Turn(game);
+            game.EndTurn();
             OpenPanel(game, "Save");
             game.Run("click " + Slots + "#3");
             game.Run("click GUICanvas/SaveLoad/SaveLoadButton");
@@ -144,10 +122,10 @@ public class SaveLoadTests
         using (var game = new TestGame())
         {
             StartPlaying(game);
-            Turn(game);
+            game.EndTurn();
             GameContext.Current.Events["globals"].DoString("held = GC:FindCell('NC6')");
             game.Run("key F5");
-            Turn(game);
+            game.EndTurn(false);
             var next = State();
             for (int i = 0; i < 2; i++)
             {
@@ -159,7 +137,7 @@ public class SaveLoadTests
             Assert.Same(gc.FindCell("NC6"), gc.Events["globals"].Get("held").ToObject());
             Assert.Equal(2f, gc.ResourcesContext["food"].Production);
             Assert.NotNull(gc.CurrentBuilding.Source.Model);
-            Turn(game);
+            game.EndTurn(false);
             Assert.Equal(next, State());
             Assert.Empty(Engine.Errors);
         }
@@ -174,10 +152,9 @@ public class SaveLoadTests
             game.Run("wait 1");
             game.Run("set GUICanvas/Settings/AutosaveSlider 2");
             StartPlaying(game);
-            Turn(game);
+            game.EndTurn();
             Assert.Equal(2, GameStateController.GetSaveMap()[GameStateController.AUTOSAVE_KEY].Turn);
-            Turn(game);
-            CloseDialog(game);
+            game.EndTurn();
             game.Run("wait 10");
             Assert.Equal(2, GameStateController.GetSaveMap()[GameStateController.AUTOSAVE_KEY].Turn);
         }
@@ -190,7 +167,7 @@ public class SaveLoadTests
         using (var game = new TestGame())
         {
             StartPlaying(game);
-            Turn(game);
+            game.EndTurn();
             game.Run("key F5");
             dataPath = game.DataPath;
         }

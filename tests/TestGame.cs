@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +14,8 @@ using Xunit;
 /// </summary>
 public class TestGame : IDisposable
 {
+    static readonly Regex DialogButton = new Regex(@"^(GUICanvas/EventDialog/Content/\S+/DialogButton\(Clone\)(#\d+)?) \[button on\]$", RegexOptions.Multiline);
+
     public readonly Host Host;
     public readonly string DataPath;
 
@@ -82,6 +86,77 @@ public class TestGame : IDisposable
         var game = new TestGame();
         game.StartPlaying();
         return game;
+    }
+
+    /// <summary>
+    /// Ends the turn as a player does, then closes each dialog and picture that keeps the Turn
+    /// button off, unless the test looks at them itself.
+    /// </summary>
+    public void EndTurn(bool closeDialogs = true)
+    {
+        Run("click GUICanvas/Buttons/Turn");
+        Run("wait 5");
+        if (closeDialogs)
+        {
+            CloseDialogs();
+        }
+    }
+
+    public void CloseDialogs()
+    {
+        for (int i = 0; i < 10 && Screen.Contains("GUICanvas/Buttons/Turn [button off]"); i++)
+        {
+            if (Screen.Contains("GUICanvas/FullScreen/FullScreenCanvas/Close [button on]"))
+            {
+                Run("click GUICanvas/FullScreen/FullScreenCanvas/Close");
+            }
+            else if (DialogButton.IsMatch(Screen))
+            {
+                ClickLastDialogButton();
+            }
+            Run("wait 2");
+        }
+    }
+
+    /// <summary>Clicks the last button of the dialog shown (the one that closes it).</summary>
+    public void ClickLastDialogButton()
+    {
+        Run("click " + DialogButton.Matches(Screen).Last().Groups[1].Value);
+    }
+
+    /// <summary>
+    /// Drags with the mouse from one object to another, as often as asked (a worker card each time,
+    /// from the card box).
+    /// </summary>
+    public void Drag(string from, string to, int count = 1)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Run("press " + from);
+            Run("release " + to);
+        }
+    }
+
+    /// <summary>Explores the tech at this place in the techs dialog.</summary>
+    public void Explore(int tech)
+    {
+        Run("click GUICanvas/Buttons/Techs");
+        Run("wait 1");
+        Run("click GUICanvas/Techs/TechCanvas/Scroll/Viewport/Content/TechView(Clone)#" + tech);
+        Run("click GUICanvas/Techs/TechCanvas/Explore");
+        Run("wait 2");
+    }
+
+    /// <summary>
+    /// Pottery researched and its jars traded; the buildings dialog it opens is closed.
+    /// </summary>
+    public void ResearchPottery()
+    {
+        Explore(1);
+        Run("click GUICanvas/EventDialog/Content/TechLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
+        Run("wait 1");
+        Run("click GUICanvas/Buildings/BuildingCanvas/Close");
+        Run("wait 1");
     }
 
     public void Dispose()

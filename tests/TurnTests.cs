@@ -7,21 +7,6 @@ using Xunit;
 /// </summary>
 public class TurnTests
 {
-    /// <summary>
-    /// A new game with the tutorial's first dialog dismissed, so the turn button is free.
-    /// </summary>
-    internal static void StartPlaying(TestGame game)
-    {
-        game.StartPlaying();
-        game.Run("wait 2");
-    }
-
-    internal static void EndTurn(TestGame game)
-    {
-        game.Run("click GUICanvas/Buttons/Turn");
-        game.Run("wait 6");
-    }
-
     static int Shown(TestGame game, string path)
     {
         return int.Parse(Regex.Match(game.Screen, Regex.Escape(path) + ": \"([-+]?\\d+)\"").Groups[1].Value);
@@ -30,14 +15,9 @@ public class TurnTests
     [Fact]
     public void ThreeTurnsAddTheShownProductionAndFollowTheCalendar()
     {
-        using (var game = new TestGame())
+        using (var game = TestGame.Playing())
         {
-            StartPlaying(game);
-            for (int i = 0; i < 2; i++)
-            {
-                game.Run("press GUICanvas/CardBox");
-                game.Run("release Game/Map/Viewport/CellsContainer/NC6");
-            }
+            game.Drag("GUICanvas/CardBox", "Game/Map/Viewport/CellsContainer/NC6", 2);
             game.Run("hover GUICanvas/Resources/ResourcePanelView_food");
             Assert.Contains("<color=green>+4</color> from the fields", game.Screen);
 
@@ -78,11 +58,10 @@ public class TurnTests
     [Fact]
     public void TheYearCountsDownPastZero()
     {
-        using (var game = new TestGame())
+        using (var game = TestGame.Playing())
         {
-            StartPlaying(game);
             GameModelProvider.GetGameModel().Year = 1;
-            EndTurn(game);
+            game.EndTurn();
 
             Assert.Equal(-1, GameContext.Current.Year);
             Assert.Contains("Stats/YearLabel: \"Year 1 AD\"", game.Screen);
@@ -92,29 +71,24 @@ public class TurnTests
     [Fact]
     public void ABuildingThatProductionCannotFeedIsLockedForThatTurn()
     {
-        using (var game = new TestGame())
+        using (var game = TestGame.Playing())
         {
-            StartPlaying(game);
             var gc = GameContext.Current;
             gc.StartBuilding(BuildingContext.GetLevel("granary_1"));
-            for (int i = 0; i < 2; i++)
-            {
-                game.Run("press GUICanvas/CardBox");
-                game.Run("release GUICanvas/CurrentBuilding");
-            }
+            game.Drag("GUICanvas/CardBox", "GUICanvas/CurrentBuilding", 2);
             var production = gc.ResourcesContext["production"];
             production.Count = 1;
             game.Run("wait 0.1");
             Assert.Contains("ResourcePanelView_production/ProductivityLabel: \"-2\"", game.Screen);
 
-            EndTurn(game);
+            game.EndTurn();
             Assert.Equal(1f, production.Count);
             Assert.Equal(0, gc.CurrentBuilding.Progress);
             Assert.False(gc.CurrentBuilding.Source.Locked);
 
             // Exactly enough stock: nothing is locked, and the stock reaches 0.
             production.Count = 2;
-            EndTurn(game);
+            game.EndTurn();
             Assert.Equal(0f, production.Count);
             Assert.Equal(2, gc.CurrentBuilding.Progress);
         }

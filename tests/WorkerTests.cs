@@ -12,19 +12,6 @@ public class WorkerTests
         return "Game/Map/Viewport/CellsContainer/" + id;
     }
 
-
-    static void Drag(TestGame game, string from, string to)
-    {
-        game.Run("press " + from);
-        game.Run("release " + to);
-    }
-
-    static void EndTurn(TestGame game)
-    {
-        game.Run("click GUICanvas/Buttons/Turn");
-        game.Run("wait 4");
-    }
-
     /// <summary>
     /// The task the scripts give: one food per worker a turn, capacity 2.
     /// </summary>
@@ -51,8 +38,8 @@ public class WorkerTests
         {
             var gc = GameContext.Current;
             var food = gc.ResourcesContext["food"];
-            Drag(game, "GUICanvas/CardBox", Cell("NC6"));
-            Drag(game, "GUICanvas/CardBox", "GUICanvas/Buttons/Turn");
+            game.Drag("GUICanvas/CardBox", Cell("NC6"));
+            game.Drag("GUICanvas/CardBox", "GUICanvas/Buttons/Turn");
             game.Run("wait 1");
 
             Assert.Equal(1, gc.City.Cells["NC6"].WorkersCount);
@@ -82,18 +69,15 @@ public class WorkerTests
         using (var game = TestGame.Playing())
         {
             var cells = GameContext.Current.City.Cells;
-            for (int i = 0; i < 3; i++)
-            {
-                Drag(game, "GUICanvas/CardBox", Cell("NC7"));
-            }
+            game.Drag("GUICanvas/CardBox", Cell("NC7"), 3);
             Assert.Equal(2, cells["NC7"].WorkersCount);
             Assert.Equal(1, GameContext.Current.Population - GameContext.Current.BusyWorkers);
             Assert.False(cells["NC7"].AddWorker());
 
-            Drag(game, "GUICanvas/CardBox", Cell("NC8"));
+            game.Drag("GUICanvas/CardBox", Cell("NC8"));
             Assert.Equal(0, cells["NC8"].WorkersCount);
 
-            Drag(game, Cell("NC7") + "/Worker", Cell("NC6"));
+            game.Drag(Cell("NC7") + "/Worker", Cell("NC6"));
             Assert.Equal(1, cells["NC7"].WorkersCount);
             Assert.Equal(1, cells["NC6"].WorkersCount);
         }
@@ -140,13 +124,12 @@ public class WorkerTests
             game.Run("wait 1");
             Assert.Equal(2, hills.CurrentCellTask.Complexity);
 
-            Drag(game, "GUICanvas/CardBox", Cell("NC8"));
-            Drag(game, "GUICanvas/CardBox", Cell("NC8"));
+            game.Drag("GUICanvas/CardBox", Cell("NC8"), 2);
             game.Run("wait 1");
             Assert.Contains(Cell("NC8") + "/Label/Text: \"2/2\"", game.Screen);
             Assert.Contains("ResourcePanelView_food/ProductivityLabel: \"-2\"", game.Screen);
 
-            EndTurn(game);
+            game.EndTurn(false);
             game.Run("wait 4");
             Assert.True(hills.IsExplored);
             Assert.Equal(0, hills.TasksCount);
@@ -165,7 +148,7 @@ public class WorkerTests
             var task = hills.AddTask(Scouts(5, gc.Turn));
             hills.AddWorker();
 
-            EndTurn(game);
+            game.EndTurn(false);
             Assert.Equal(0, hills.TasksCount);
             Assert.Equal(0, task.Progress);
             Assert.Equal(0, hills.WorkersCount);
@@ -183,17 +166,17 @@ public class WorkerTests
             var hills = gc.City.Cells["NC8"];
             var task = hills.AddTask(Scouts(5, 0));
             game.Run("wait 1");
-            Drag(game, "GUICanvas/CardBox", Cell("NC8"));
+            game.Drag("GUICanvas/CardBox", Cell("NC8"));
             gc.ResourcesContext["food"].Count = 0;
 
-            EndTurn(game);
+            game.EndTurn(false);
             Assert.Equal(0, task.Progress);
             Assert.Equal(1, hills.TasksCount);
             Assert.Contains("Header: \"" + LocalizationManager.Get("scouts_hungry_header") + "\"", game.Screen);
             game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)#1/ButtonsGroup/DialogButton(Clone)");
             game.Run("wait 1");
 
-            Drag(game, Cell("NC8") + "/Worker", "GUICanvas/CardBox");
+            game.Drag(Cell("NC8") + "/Worker", "GUICanvas/CardBox");
             game.Run("wait 1");
             Assert.Equal(0, hills.TasksCount);
             Assert.Contains("Header: \"" + LocalizationManager.Get("scouts_recalled_header") + "\"", game.Screen);
