@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J21: buildings chosen in the buildings dialog, built by workers on the building card, cancelled.
+/// J21: buildings chosen in the buildings dialog, built by workers on the building card, cancelled;
+/// and J33, the full-screen picture of a built level.
 /// </summary>
 public class BuildingTests
 {
@@ -11,13 +12,13 @@ public class BuildingTests
     const string Forge = Canvas + "Scroll/Viewport/Content/BuildingView(Clone)#2";
 
     [Fact]
-    public void AGranaryBuiltByTwoWorkersRunsItsLevelEventAndOffersTheNextLevel()
+    public void AGranaryBuiltByTwoWorkersShowsItsPictureAndOffersTheNextLevel()
     {
         using (var game = TestGame.Playing())
         {
+            const string Picture = "GUICanvas/FullScreen/FullScreenCanvas/";
             var gc = GameContext.Current;
-            gc.Techs["pottery"].Explored = true;
-            game.Run("wait 3");
+            game.Explore(1);
             // The pottery dialog's first choice opens the buildings dialog.
             game.Run("click GUICanvas/EventDialog/Content/TechLayout(Clone)/ButtonsGroup/DialogButton(Clone)#1");
             game.Run("wait 1");
@@ -38,8 +39,14 @@ public class BuildingTests
             Assert.Null(gc.CurrentBuilding);
             Assert.Equal(1, granary.CurrentLevel);
             Assert.True(granary.CanBeBuilded);
-            Assert.Contains("FullScreenCanvas/Text: \"" + LocalizationManager.Get("granary_1_picture", 5) + "\"", game.Screen);
             Assert.DoesNotContain("GUICanvas/CurrentBuilding/", game.Screen);
+            Assert.Contains(Picture + "Text: \"" + LocalizationManager.Get("granary_1_picture", 5) + "\"", game.Screen);
+            Assert.True(Engine.FindByPath(Picture + "Text").transform.localPosition.y < 0);
+
+            game.Run("click " + Picture + "Close");
+            game.Run("wait 2");
+            Assert.DoesNotContain(Picture, game.Screen);
+            Assert.Contains("HorizontalLayout(Clone)#1/Header: \"" + LocalizationManager.Get("scouts_header") + "\"", game.Screen);
             Assert.Empty(Engine.Errors);
         }
     }
@@ -86,16 +93,20 @@ public class BuildingTests
             var production = gc.ResourcesContext["production"];
             gc.StartBuilding(BuildingContext.GetLevel("granary_1"));
             game.Drag("GUICanvas/CardBox", "GUICanvas/CurrentBuilding", 2);
-
             production.Count = 1;
+            game.Run("wait 0.1");
+            Assert.Contains("ResourcePanelView_production/ProductivityLabel: \"-2\"", game.Screen);
+
             game.EndTurn();
             Assert.Equal(0, gc.CurrentBuilding.Progress);
             Assert.Equal(1f, production.Count);
+            Assert.False(gc.CurrentBuilding.Source.Locked);
 
-            production.Count = 10;
+            // Exactly enough stock: nothing is locked, and the stock reaches 0.
+            production.Count = 2;
             game.EndTurn();
             Assert.Equal(2, gc.CurrentBuilding.Progress);
-            Assert.Equal(8f, production.Count);
+            Assert.Equal(0f, production.Count);
             Assert.Contains("GUICanvas/CurrentBuilding/TimeLabel/Label: \"1\"", game.Screen);
         }
     }

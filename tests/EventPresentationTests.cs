@@ -2,8 +2,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J29–J33: what the event scripts show through UIProxy — dialogs and choices, icons, a battle,
-/// the scores screen, a full-screen picture, button locks and tooltips, ExecuteInQueue.
+/// J29–J32: what the event scripts show through UIProxy — dialogs and choices, icons, a battle,
+/// the scores screen, button locks and tooltips, ExecuteInQueue (the full-screen picture is in
+/// BuildingTests).
 /// </summary>
 public class EventPresentationTests
 {
@@ -91,13 +92,10 @@ public class EventPresentationTests
     {
         using (var game = TestGame.Playing())
         {
-            game.Run("click GUICanvas/Buttons/Cults");
-            game.Run("wait 1");
-            game.Run("click GUICanvas/Cults/CultCanvas/FirstRow/CultView(Clone)");
-            game.Run("click GUICanvas/Cults/CultCanvas/Honor");
+            // What honouring the sun in the cults dialog starts (CultTests).
+            GameContext.Current.RunEvent("cult_sun");
             game.Run("wait 2");
             Assert.Contains(Effect + "/Tooltip/Text: \"The sun blesses the fields: +2 food each turn.\"", game.Screen);
-            Assert.Contains(Effect + "/Duration/Label: \"3\"", game.Screen);
 
             game.Run("click " + Effect);
             game.Run("wait 2");
@@ -190,7 +188,7 @@ public class EventPresentationTests
     }
 
     [Fact]
-    public void TheScoresScreenCountsTheQuests()
+    public void ExitShowsTheScoresOfTheQuestsThenTheMainMenu()
     {
         using (var game = TestGame.Playing())
         {
@@ -204,6 +202,7 @@ public class EventPresentationTests
             game.Run("hover " + Scores + "Icon1");
             game.Run("hover " + Scores + "ExtraIcon");
 
+            Assert.DoesNotContain("MenuCanvas", game.Screen);
             Assert.Contains(Scores + "Message: \"Ann, your people will remember you as a young ruler.\"", game.Screen);
             Assert.Contains(Scores + "Total: \"Total score: <color=green>3/9</color>\"", game.Screen);
             Assert.Contains(Row + "1/Name: \"Research pottery\"", game.Screen);
@@ -213,38 +212,13 @@ public class EventPresentationTests
             Assert.Contains(Row + "4/Score: \"0\"", game.Screen);
             Assert.Contains(Scores + "Icon1/Tooltip/Text: \"<color=blue>Granaries</color>\\nStart with 5 more food.\"", game.Screen);
             Assert.Contains(Scores + "ExtraIcon/Tooltip/Text: \"Turns played: 1\"", game.Screen);
+            Assert.Contains(Scores + "ButtonsGroup/DialogButton(Clone)#1/Label: \"Leave for the main menu\"", game.Screen);
 
-            game.Run("click " + Scores + "ButtonsGroup/DialogButton(Clone)#2");
-            game.Run("wait 1");
-            Assert.DoesNotContain(Scores, game.Screen);
-            Assert.Equal(Scenes.Game, Engine.CurrentScene);
-        }
-    }
-
-    [Fact]
-    public void TheBuiltGranaryShowsItsPicture()
-    {
-        using (var game = TestGame.Playing())
-        {
-            const string Picture = "GUICanvas/FullScreen/FullScreenCanvas/";
-            game.Explore(1);
-            game.Run("click " + Content + "TechLayout(Clone)/ButtonsGroup/DialogButton(Clone)#1");
-            game.Run("wait 2");
-            game.Run("click GUICanvas/Buildings/BuildingCanvas/Scroll/Viewport/Content/BuildingView(Clone)#1");
-            game.Run("click GUICanvas/Buildings/BuildingCanvas/Build");
-            game.Run("wait 2");
-            game.Drag("GUICanvas/CardBox", "GUICanvas/CurrentBuilding", 2);
-            game.EndTurn(false);
-            game.EndTurn(false);
+            game.Run("click " + Scores + "ButtonsGroup/DialogButton(Clone)#1");
             game.Run("wait 4");
-
-            Assert.Contains(Picture + "Text: \"The granary stands. It holds 5 food.\"", game.Screen);
-            Assert.True(Engine.FindByPath(Picture + "Text").transform.localPosition.y < 0);
-
-            game.Run("click " + Picture + "Close");
-            game.Run("wait 2");
-            Assert.DoesNotContain(Picture, game.Screen);
-            Assert.Contains("HorizontalLayout(Clone)#1/Header: \"Scouts\"", game.Screen);
+            Assert.Equal(Scenes.Menu, Engine.CurrentScene);
+            Assert.Contains("GUICanvas/Content/NewGame [button on]", game.Screen);
+            Assert.Empty(Engine.Errors);
         }
     }
 

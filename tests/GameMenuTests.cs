@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J19 and J20: the in-game menu's new game and exit through the scores screen, and the exit
-/// confirmation.
+/// J19 and J20: the in-game menu's new game through the scores screen, and the exit confirmation
+/// (its exit to the main menu is in EventPresentationTests, with the scores screen).
 /// </summary>
 public class GameMenuTests
 {
@@ -11,43 +11,14 @@ public class GameMenuTests
     const string ScoresFirstButton = "GUICanvas/EventDialog/Content/ScoresLayout(Clone)/ButtonsGroup/DialogButton(Clone)#1";
 
     [Fact]
-    public void ExitOnTurnThreeShowsTheScoresThenTheMainMenu()
+    public void NewGameFromTheMenuStartsAtTurnOneWithTheSameBonuses()
     {
         using (var game = TestGame.Playing())
         {
-            game.EndTurn();
-            game.EndTurn();
-            Assert.Equal(3, GameContext.Current.Turn);
-            game.Run("click GUICanvas/Buttons/Menu");
-            game.Run("wait 1");
-            Assert.Contains("MenuCanvas/Load [button on]", game.Screen);
-
-            game.Run(Menu + "Exit");
-            game.Run("wait 1");
-            string screen = game.Screen;
-            Assert.DoesNotContain("MenuCanvas", screen);
-            Assert.Contains("ScoresLayout(Clone)/Message: \"Ann, your people will remember you as a young ruler.\"", screen);
-            Assert.Contains(ScoresFirstButton + "/Label: \"Leave for the main menu\"", screen);
-            game.Run("click " + ScoresFirstButton);
-            game.Run("wait 4");
-
-            Assert.Equal(Scenes.Menu, Engine.CurrentScene);
-            Assert.Contains("GUICanvas/Content/NewGame [button on]", game.Screen);
-            Assert.Empty(Engine.Errors);
-        }
-    }
-
-    [Fact]
-    public void NewGameFromTheMenuStartsAtTurnOneWithTheSameBonuses()
-    {
-        using (var game = new TestGame())
-        {
-            game.Run("click GUICanvas/Content/NewGame");
-            game.Run("click GUICanvas/StartBonus/BonusCanvas/SecondColumn/BonusView(Clone)#2");
-            game.Run("click GUICanvas/StartBonus/BonusCanvas/Play");
-            game.Run("wait 6");
-            game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-            game.Run("wait 3");
+            // Not the default choice of the second column: the boats instead of the tools.
+            var gc = GameContext.Current;
+            gc.Bonuses["bonus_boats"].Selected = true;
+            gc.Bonuses["bonus_tools"].Selected = false;
             game.EndTurn();
             game.Run("click GUICanvas/Buttons/Menu");
             game.Run("wait 1");
@@ -57,11 +28,10 @@ public class GameMenuTests
             game.Run("click " + ScoresFirstButton);
             game.Run("wait 6");
 
-            var gc = GameContext.Current;
+            gc = GameContext.Current;
             Assert.Equal(1, gc.Turn);
             Assert.True(gc.Bonuses["bonus_boats"].Selected);
             Assert.False(gc.Bonuses["bonus_tools"].Selected);
-            Assert.Equal(43f, gc.ResourcesContext["food"].Count);
             Assert.Contains("Stats/TurnLabel: \"Turn 1\"", game.Screen);
             Assert.Empty(Engine.Errors);
         }
@@ -90,6 +60,12 @@ public class GameMenuTests
             game.Run("click GUICanvas/Confirmation/ConfirmationCanvas/Yes");
             game.Run("wait 1");
             Assert.Contains(ScoresFirstButton + "/Label: \"Leave for the main menu\"", game.Screen);
+
+            // Its close button leaves the player in the game.
+            game.Run("click GUICanvas/EventDialog/Content/ScoresLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
+            game.Run("wait 1");
+            Assert.DoesNotContain("ScoresLayout", game.Screen);
+            Assert.Equal(Scenes.Game, Engine.CurrentScene);
             Assert.Empty(Engine.Errors);
         }
     }

@@ -67,30 +67,4 @@ public class TurnTests
             Assert.Contains("Stats/YearLabel: \"Year 1 AD\"", game.Screen);
         }
     }
-
-    [Fact]
-    public void ABuildingThatProductionCannotFeedIsLockedForThatTurn()
-    {
-        using (var game = TestGame.Playing())
-        {
-            var gc = GameContext.Current;
-            gc.StartBuilding(BuildingContext.GetLevel("granary_1"));
-            game.Drag("GUICanvas/CardBox", "GUICanvas/CurrentBuilding", 2);
-            var production = gc.ResourcesContext["production"];
-            production.Count = 1;
-            game.Run("wait 0.1");
-            Assert.Contains("ResourcePanelView_production/ProductivityLabel: \"-2\"", game.Screen);
-
-            game.EndTurn();
-            Assert.Equal(1f, production.Count);
-            Assert.Equal(0, gc.CurrentBuilding.Progress);
-            Assert.False(gc.CurrentBuilding.Source.Locked);
-
-            // Exactly enough stock: nothing is locked, and the stock reaches 0.
-            production.Count = 2;
-            game.EndTurn();
-            Assert.Equal(0f, production.Count);
-            Assert.Equal(2, gc.CurrentBuilding.Progress);
-        }
-    }
 }
