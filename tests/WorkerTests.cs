@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J22–J24: worker cards dragged onto cells, the worker and warrior buttons, and cell tasks.
+/// J22–J24: worker cards dragged onto cells, the worker and warrior buttons, and cell tasks (a task
+/// done: MapTests, the scouts back from the hills).
 /// </summary>
 public class WorkerTests
 {
@@ -104,37 +105,6 @@ public class WorkerTests
             gc.Population = 0;
             Assert.Equal(0, gc.Egypt.Cells["EG2"].WorkersCount);
             Assert.Equal(1, gc.CurrentBuilding.WorkersCount);
-        }
-    }
-
-    [Fact]
-    public void ScoutsSentByTheGranaryExploreTheHillsOnceTheirWorkIsDone()
-    {
-        using (var game = TestGame.Playing())
-        {
-            var gc = GameContext.Current;
-            var hills = gc.City.Cells["NC8"];
-            // What a finished granary does (GameContext.CheckCurrentBuilding).
-            gc.Events["build_granary_1"].Set("granary_food", 5f);
-            gc.RunEvent("build_granary_1", gc.FindCell("NC6"));
-            game.Run("wait 4");
-            game.Run("click GUICanvas/FullScreen/FullScreenCanvas/Close");
-            game.Run("wait 2");
-            game.Run("click GUICanvas/EventDialog/Content/HorizontalLayout(Clone)#1/ButtonsGroup/DialogButton(Clone)");
-            game.Run("wait 1");
-            Assert.Equal(2, hills.CurrentCellTask.Complexity);
-
-            game.Drag("GUICanvas/CardBox", Cell("NC8"), 2);
-            game.Run("wait 1");
-            Assert.Contains(Cell("NC8") + "/Label/Text: \"2/2\"", game.Screen);
-            Assert.Contains("ResourcePanelView_food/ProductivityLabel: \"-2\"", game.Screen);
-
-            game.EndTurn(false);
-            game.Run("wait 4");
-            Assert.True(hills.IsExplored);
-            Assert.Equal(0, hills.TasksCount);
-            Assert.Contains("Header: \"" + LocalizationManager.Get("scouts_return_header") + "\"", game.Screen);
-            Assert.Empty(Engine.Errors);
         }
     }
 
