@@ -1,0 +1,69 @@
+using DigitalRuby.RainMaker;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// J35 and J40: what the calendar's script does by turn, the weather and a sound, then the rating
+/// question.
+/// </summary>
+public class CalendarTests
+{
+    const string Top = "GUICanvas/EventDialog/Content/HorizontalLayout(Clone)/";
+
+    [Fact]
+    public void RainComesOnTurnTwoAndASandstormWithItsSoundsOnTurnThree()
+    {
+        using (var game = TestGame.Playing())
+        {
+            var rain = Object.FindObjectOfType<RainScript2D>();
+            var sandstorm = Engine.FindByPath("Game/Sandstorm").GetComponent<ParticleSystem>();
+            // The sandstorm's own loop, and the source that effect sounds play on.
+            var storm = Engine.FindByPath("Game").GetComponent<AudioSource>();
+            var effects = Engine.FindByPath("Game/Sound/effectSource").GetComponent<AudioSource>();
+            TurnsThroughDialogs.EndTurn(game);
+            Assert.Equal(1f, rain.RainIntensity);
+
+            TurnsThroughDialogs.EndTurn(game);
+            Assert.Equal(0f, rain.RainIntensity);
+#pragma warning disable CS0618 // the game sets the deprecated rate
+            Assert.Equal(25f, sandstorm.emission.rate.constantMax);
+            Assert.True(storm.isPlaying);
+            Assert.Equal("wind_gust", effects.clip.name);
+
+            TurnsThroughDialogs.EndTurn(game);
+            Assert.Equal(0f, sandstorm.emission.rate.constantMax);
+#pragma warning restore CS0618
+            Assert.False(storm.isPlaying);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void RatingOpensTheStorePageAndTheQuestionIsNotAskedAgain()
+    {
+        using (var game = TestGame.Playing())
+        {
+            TurnsThroughDialogs.EndTurn(game);
+            TurnsThroughDialogs.EndTurn(game);
+            game.Run("key F5");
+            game.Run("click GUICanvas/Buttons/Turn");
+            game.Run("wait 5");
+            Assert.Contains(Top + "Header: \"" + LocalizationManager.Get("rate_header") + "\"", game.Screen);
+            game.Run("click " + Top + "ButtonsGroup/DialogButton(Clone)#1");
+            Assert.Equal(new[] { GlobalConfig.Instance.GooglePlayUrl }, Engine.OpenedUrls);
+            Assert.True(GlobalState.Instance.WasEverRated);
+            Assert.Equal(GlobalConfig.Instance.Version, GlobalState.Instance.LastRatedVersion);
+
+            // Back to turn 3 once the turn's effects are over (a quickload while they play meets the
+            // turn's pending autosave, slip 6.27): turn 4 comes again, without the question.
+            game.Run("wait 5");
+            game.Run("key F9");
+            game.Run("wait 8");
+            game.Run("click GUICanvas/Buttons/Turn");
+            game.Run("wait 5");
+            Assert.Equal(4, GameContext.Current.Turn);
+            Assert.DoesNotContain(LocalizationManager.Get("rate_header"), game.Screen);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
