@@ -20,17 +20,17 @@ public class CalendarTests
             // The sandstorm's own loop, and the source that effect sounds play on.
             var storm = Engine.FindByPath("Game").GetComponent<AudioSource>();
             var effects = Engine.FindByPath("Game/Sound/effectSource").GetComponent<AudioSource>();
-            TurnsThroughDialogs.EndTurn(game);
+            game.EndTurn();
             Assert.Equal(1f, rain.RainIntensity);
 
-            TurnsThroughDialogs.EndTurn(game);
+            game.EndTurn();
             Assert.Equal(0f, rain.RainIntensity);
 #pragma warning disable CS0618 // the game sets the deprecated rate
             Assert.Equal(25f, sandstorm.emission.rate.constantMax);
             Assert.True(storm.isPlaying);
             Assert.Equal("wind_gust", effects.clip.name);
 
-            TurnsThroughDialogs.EndTurn(game);
+            game.EndTurn();
             Assert.Equal(0f, sandstorm.emission.rate.constantMax);
 #pragma warning restore CS0618
             Assert.False(storm.isPlaying);
@@ -43,8 +43,8 @@ public class CalendarTests
     {
         using (var game = TestGame.Playing())
         {
-            TurnsThroughDialogs.EndTurn(game);
-            TurnsThroughDialogs.EndTurn(game);
+            game.EndTurn();
+            game.EndTurn();
             game.Run("key F5");
             game.Run("click GUICanvas/Buttons/Turn");
             game.Run("wait 5");

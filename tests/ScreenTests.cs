@@ -55,8 +55,8 @@ public class ScreenTests
         using (var game = TestGame.Playing())
         {
             Assert.Contains("GUI: \"4\\ncalendar Run 1 False\\nfunctions Run 1 False\\nglobals Run 1 False\\ntutorial Run 1 False\\n\"", game.Screen);
-            TurnsThroughDialogs.EndTurn(game);
-            TurnsThroughDialogs.EndTurn(game);
+            game.EndTurn();
+            game.EndTurn();
             Assert.Contains("\\ntutorial Finished ", game.Screen);
         }
     }

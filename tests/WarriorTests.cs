@@ -5,8 +5,6 @@ using Xunit;
 /// </summary>
 public class WarriorTests
 {
-    const string Techs = "GUICanvas/Techs/TechCanvas/";
-
     [Fact]
     public void WarriorsLeaveTheCityAndEachStrengthensTheBattle()
     {
@@ -21,21 +19,10 @@ public class WarriorTests
             Assert.Equal(1, GameContext.Current.Population);
             Assert.Contains("GUICanvas/Stats/PopulationLabel: \"1/6\"", game.Screen);
 
-            // Pottery, its jars traded and the buildings it shows closed; then bronze brings the raiders.
-            game.Run("click GUICanvas/Buttons/Techs");
-            game.Run("wait 1");
-            game.Run("click " + Techs + "Scroll/Viewport/Content/TechView(Clone)#1");
-            game.Run("click " + Techs + "Explore");
-            game.Run("wait 2");
-            game.Run("click GUICanvas/EventDialog/Content/TechLayout(Clone)/ButtonsGroup/DialogButton(Clone)#2");
-            game.Run("wait 1");
-            game.Run("click GUICanvas/Buildings/BuildingCanvas/Close");
-            game.Run("wait 1");
-            game.Run("click GUICanvas/Buttons/Techs");
-            game.Run("wait 1");
-            game.Run("click " + Techs + "Scroll/Viewport/Content/TechView(Clone)#2");
-            game.Run("click " + Techs + "Explore");
-            game.Run("click " + Techs + "Close");
+            // Bronze, after pottery, brings the raiders.
+            game.ResearchPottery();
+            game.Explore(2);
+            game.Run("click GUICanvas/Techs/TechCanvas/Close");
             game.Run("wait 2");
             // Ten men and two for the warrior meet the raiders.
             Assert.Contains("GUICanvas/EventDialog/Content/WarLayout(Clone)/PlayerStrenght: \"12\"", game.Screen);
