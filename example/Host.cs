@@ -14,7 +14,7 @@ using UnityEngine.UI;
 public class Host
 {
     public const string Help =
-        "show | click PATH | hover PATH | call Type.Method [args] | key KEYCODE | type PATH TEXT | set PATH VALUE | press PATH | release PATH | wait SECONDS | quit";
+        "show | click PATH | hover PATH | call Type.Method [args] | key KEYCODE | type PATH TEXT | set PATH VALUE | press PATH | release PATH | pinch FACTOR | wait SECONDS | quit";
 
     public Host()
     {
@@ -64,6 +64,9 @@ public class Host
                 break;
             case "release":
                 Release(Find(rest));
+                break;
+            case "pinch":
+                Pinch(float.Parse(rest, CultureInfo.InvariantCulture));
                 break;
             case "wait":
                 Engine.RunFor(float.Parse(rest, CultureInfo.InvariantCulture));
@@ -159,6 +162,25 @@ public class Host
         }
         Engine.MouseUp(0);
         Engine.Frame();
+    }
+
+    /// <summary>
+    /// Two touches about the screen's centre move apart until their distance is FACTOR times what it
+    /// was (below 1 they close), a frame at a time; then they are lifted.
+    /// </summary>
+    static void Pinch(float factor)
+    {
+        var centre = new Vector3(Screen.width / 2f, Screen.height / 2f);
+        var half = new Vector3(Screen.height / 8f, 0);
+        var last = half;
+        for (int i = 1; i <= 5; i++)
+        {
+            var offset = half * (1 + (factor - 1) * i / 5f);
+            Engine.SetTouches(new Touch { position = centre - offset, deltaPosition = last - offset }, new Touch { position = centre + offset, deltaPosition = offset - last });
+            last = offset;
+            Engine.Frame();
+        }
+        Engine.SetTouches();
     }
 
     static void SetValue(GameObject go, string value)

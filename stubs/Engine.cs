@@ -128,6 +128,12 @@ namespace UnityEngine
             Input.mousePositionValue = screen;
         }
 
+        /// <summary>The touches Input reports (position and deltaPosition each) until set again; none lifts them.</summary>
+        public static void SetTouches(params Touch[] touches)
+        {
+            Input.touches = touches;
+        }
+
         /// <summary>GetMouseButtonDown is true during the next frame; GetMouseButton stays true until MouseUp.</summary>
         public static void MouseDown(int button)
         {

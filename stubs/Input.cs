@@ -1,6 +1,5 @@
 // Stand-in for Unity's Input, KeyCode and Touch: keys and mouse buttons set by the host through Engine
-// for one frame at a time, a mouse position in screen pixels, no touches (Unity cannot run here).
-using System;
+// for one frame at a time, a mouse position and touches in screen pixels (Unity cannot run here).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -36,6 +35,7 @@ namespace UnityEngine
     public static class Input
     {
         internal static Vector3 mousePositionValue;
+        internal static Touch[] touches = new Touch[0];
         private static readonly HashSet<KeyCode> keysPressed = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
@@ -48,7 +48,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return mousePositionValue; } }
         public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-        public static int touchCount { get { return 0; } }
+        public static int touchCount { get { return touches.Length; } }
         public static bool anyKey { get { return keysDown.Count > 0 || buttonsHeld.Count > 0; } }
 
         public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
@@ -60,7 +60,7 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index)
         {
-            throw new ArgumentException("Index out of bounds.");
+            return touches[index];
         }
 
         internal static void PressKey(KeyCode key)
@@ -118,6 +118,7 @@ namespace UnityEngine
             buttonsReleased.Clear();
             buttonsHeld.Clear();
             mousePositionValue = Vector3.zero;
+            touches = new Touch[0];
         }
     }
 }
