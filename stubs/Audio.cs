@@ -1,5 +1,6 @@
 // Stand-in for Unity's AudioClip and AudioSource: no sound is made; a source reports isPlaying from
-// Play until Stop/Pause, or until its clip's length has passed when it does not loop (Unity cannot run here).
+// Play (or its Awake, when playOnAwake is set) until Stop/Pause, or until its clip's length has passed
+// when it does not loop (Unity cannot run here).
 namespace UnityEngine
 {
     public sealed class AudioClip : Object

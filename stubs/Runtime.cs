@@ -144,6 +144,8 @@ namespace UnityEngine
             c.awoken = true;
             if (c is MonoBehaviour mb)
                 Messages.Send(mb, "Awake");
+            else if (c is AudioSource source && source.playOnAwake)
+                source.Play();
         }
 
         /// <summary>Runs the held-back Awakes in creation order, once nothing holds them back any more.</summary>

@@ -11,6 +11,7 @@ public class MusicTests
             var music = MusicController.instance;
             var source = music.GetComponent<AudioSource>();
             Assert.Equal("menu", source.clip.name);
+            Assert.True(source.isPlaying);
             game.Run("click GUICanvas/Content/Settings");
             game.Run("set GUICanvas/Settings/MusicSlider 0.5");
             game.Run("wait 0.1");
