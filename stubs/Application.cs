@@ -94,7 +94,8 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static int systemMemorySize { get { return 4096; } }
+        /// <summary>This machine's memory in megabytes, as .NET sees it (a container's limit, if any).</summary>
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
     }
 
     public enum CursorMode
