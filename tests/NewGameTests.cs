@@ -32,6 +32,7 @@ public class NewGameTests
             Assert.Contains("Stats/YearLabel: \"Year " + GlobalConfig.Instance.StartYear + " BC\"", screen);
             Assert.Contains("Stats/TurnLabel: \"Turn 1\"", screen);
             Assert.Contains("Stats/PopulationLabel: \"3/6\"", screen);
+            Assert.DoesNotContain("RaidLabel", screen);
             Assert.Contains("ResourcePanelView_food/CountLabel: \"43\"", screen);
             Assert.Contains("HorizontalLayout(Clone)/Header: \"Welcome, ruler\"", screen);
             // The tutorial dialog holds the effect queue, and the locking canvas with it.
