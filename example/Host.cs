@@ -191,13 +191,7 @@ public class Host
             slider.value = float.Parse(value, CultureInfo.InvariantCulture);
             return;
         }
-        var toggle = go.GetComponent<Toggle>();
-        if (toggle != null)
-        {
-            toggle.isOn = bool.Parse(value);
-            return;
-        }
-        go.GetComponent<Dropdown>().value = int.Parse(value);
+        go.GetComponent<Toggle>().isOn = bool.Parse(value);
     }
 
     /// <summary>

@@ -43,10 +43,6 @@ namespace UnityEngine
         [SerializeField]
         private RuntimeAnimatorController m_Controller;
 
-        /// <summary>The last trigger set (nothing plays it).</summary>
-        internal string lastTrigger;
-        internal double playbackTime;
-
         public RuntimeAnimatorController runtimeAnimatorController
         {
             get { return m_Controller; }
@@ -55,21 +51,16 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
         }
 
         public void SetTime(double time)
         {
-            playbackTime = time;
         }
     }
 
     public enum ParticleSystemCurveMode
     {
-        Constant = 0,
-        Curve = 1,
-        TwoCurves = 2,
-        TwoConstants = 3
+        Constant = 0
     }
 
     /// <summary>The renderer Unity attaches to every particle system.</summary>
@@ -84,20 +75,11 @@ namespace UnityEngine
         private bool m_EmissionEnabled = true;
         [SerializeField]
         private MinMaxCurve m_Rate = new MinMaxCurve(10f);
-        private bool playing;
-
-        public bool isPlaying { get { return playing; } }
 
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
         public void Play()
         {
-            playing = true;
-        }
-
-        public void Stop()
-        {
-            playing = false;
         }
 
         /// <summary>A view on the system: its properties read and write the system's state.</summary>
@@ -153,17 +135,6 @@ namespace UnityEngine
             {
                 get { return m_ConstantMax; }
                 set { m_ConstantMax = value; }
-            }
-
-            public float constant
-            {
-                get { return m_ConstantMax; }
-                set { m_ConstantMax = value; }
-            }
-
-            public static implicit operator MinMaxCurve(float constant)
-            {
-                return new MinMaxCurve(constant);
             }
         }
     }

@@ -88,8 +88,6 @@ namespace UnityEngine
 
         /// <summary>A fixed step: 20 frames per second.</summary>
         public static float deltaTime { get { return 0.05f; } }
-
-        public static float time { get { return (float)timeValue; } }
     }
 
     public static class SystemInfo
@@ -100,8 +98,7 @@ namespace UnityEngine
 
     public enum CursorMode
     {
-        Auto = 0,
-        ForceSoftware = 1
+        Auto = 0
     }
 
     public static class Cursor

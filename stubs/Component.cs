@@ -1,7 +1,5 @@
 // Stand-in for Unity's Component and Behaviour: something attached to a GameObject, with the same
 // lookups as its GameObject, and the enabled flag of behaviours (Unity cannot run here).
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -14,7 +12,6 @@ namespace UnityEngine
         public Transform transform { get { return go.transform; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }

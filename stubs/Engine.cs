@@ -48,9 +48,6 @@ namespace UnityEngine
         /// <summary>The name of the last loaded scene.</summary>
         public static string CurrentScene { get { return Runtime.currentScene; } }
 
-        /// <summary>The live root objects in creation order, DontDestroyOnLoad ones included.</summary>
-        public static IEnumerable<GameObject> RootObjects { get { return Runtime.roots.ToArray(); } }
-
         public static void RegisterScene(string name, Action build)
         {
             Runtime.scenes[name] = build;

@@ -1,16 +1,12 @@
-// Stand-in for Unity's UnityEngine.EventSystems: the EventSystem's selection, pointer event data and
-// the pointer handler interfaces that views implement (the host calls them; Unity cannot run here).
+// Stand-in for Unity's UnityEngine.EventSystems: the EventSystem (nothing is selected here), pointer
+// event data and the pointer handler interfaces that views implement (the host calls them; Unity cannot
+// run here).
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour
     {
-        private GameObject selected;
-
-        public GameObject currentSelectedGameObject { get { return selected; } }
-
         public void SetSelectedGameObject(GameObject selected)
         {
-            this.selected = selected;
         }
     }
 

@@ -116,20 +116,10 @@ namespace UnityEngine
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
+    /// <summary>A pixel: only its alpha is read or written here.</summary>
     public struct Color32
     {
-        public byte r;
-        public byte g;
-        public byte b;
         public byte a;
-
-        public Color32(byte r, byte g, byte b, byte a)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
     }
 
     public struct Rect

@@ -21,11 +21,6 @@ namespace UnityEngine
             Scheduler.Stop(routine);
         }
 
-        public void StopAllCoroutines()
-        {
-            Scheduler.StopAll(this);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Scheduler.Invoke(this, methodName, time);

@@ -25,11 +25,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         internal Object CloneAsset()
         {
             var copy = (Object)MemberwiseClone();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's PlayerPrefs: string/int/float values kept in the JSON file playerprefs.json
+// Stand-in for Unity's PlayerPrefs: string and int values kept in the JSON file playerprefs.json
 // under Application.persistentDataPath, written on every change and on Save, read lazily and read again
 // when persistentDataPath points somewhere else (Unity cannot run here).
 using System.Collections.Generic;
@@ -69,22 +69,7 @@ namespace UnityEngine
             Set(key, value);
         }
 
-        public static int GetInt(string key, int defaultValue)
-        {
-            return Get(key, defaultValue);
-        }
-
         public static void SetInt(string key, int value)
-        {
-            Set(key, value);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return Get(key, defaultValue);
-        }
-
-        public static void SetFloat(string key, float value)
         {
             Set(key, value);
         }

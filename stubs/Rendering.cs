@@ -46,7 +46,6 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        private Texture2D spriteTexture;
         private Rect spriteRect;
         private Vector2 spritePivot;
         private float ppu;
@@ -55,7 +54,6 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture { get { return spriteTexture; } }
         public Rect rect { get { return spriteRect; } }
         public float pixelsPerUnit { get { return ppu; } }
 
@@ -73,7 +71,7 @@ namespace UnityEngine
         /// <summary>pivot is normalised (0.5, 0.5 = centre); 100 pixels per unit.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { spriteTexture = texture, spriteRect = rect, spritePivot = pivot, ppu = 100f, name = texture != null ? texture.name : "" };
+            return new Sprite { spriteRect = rect, spritePivot = pivot, ppu = 100f, name = texture != null ? texture.name : "" };
         }
     }
 
@@ -174,15 +172,7 @@ namespace UnityEngine
 
     public enum TextAnchor
     {
-        UpperLeft = 0,
-        UpperCenter = 1,
-        UpperRight = 2,
-        MiddleLeft = 3,
-        MiddleCenter = 4,
-        MiddleRight = 5,
-        LowerLeft = 6,
-        LowerCenter = 7,
-        LowerRight = 8
+        UpperCenter = 1
     }
 
     public sealed class GUIStyleState

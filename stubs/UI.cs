@@ -3,7 +3,6 @@
 // state holders that raise their events like uGUI does; nothing is drawn, and layout groups run once a
 // frame after LateUpdate (Unity cannot run here).
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -14,8 +13,6 @@ namespace UnityEngine
         private float m_ScaleFactor = 1f;
         [SerializeField]
         private string m_SortingLayerName = "Default";
-        [SerializeField]
-        private int m_SortingOrder;
 
         /// <summary>Driven by a CanvasScaler on the same object, as in uGUI.</summary>
         public float scaleFactor
@@ -32,12 +29,6 @@ namespace UnityEngine
         {
             get { return m_SortingLayerName; }
             set { m_SortingLayerName = value; }
-        }
-
-        public int sortingOrder
-        {
-            get { return m_SortingOrder; }
-            set { m_SortingOrder = value; }
         }
     }
 }
@@ -109,7 +100,6 @@ namespace UnityEngine.UI
     {
         public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 
     public class Selectable : MonoBehaviour
@@ -182,8 +172,6 @@ namespace UnityEngine.UI
         }
 
         [SerializeField]
-        private float m_MinValue;
-        [SerializeField]
         private float m_MaxValue = 1f;
         [SerializeField]
         private bool m_WholeNumbers;
@@ -195,16 +183,6 @@ namespace UnityEngine.UI
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
-        }
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value);
-            }
         }
 
         public float maxValue
@@ -227,7 +205,7 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>Clamped to minValue..maxValue, rounded with wholeNumbers; a change raises onValueChanged.</summary>
+        /// <summary>Clamped to 0..maxValue, rounded with wholeNumbers; a change raises onValueChanged.</summary>
         public float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
@@ -236,7 +214,7 @@ namespace UnityEngine.UI
 
         private void Set(float input)
         {
-            float v = Math.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
+            float v = Math.Clamp(input, Math.Min(0f, m_MaxValue), Math.Max(0f, m_MaxValue));
             if (m_WholeNumbers)
                 v = Mathf.Round(v);
             if (v == m_Value)
@@ -248,60 +226,6 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable
     {
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int>
-        {
-        }
-
-        [Serializable]
-        public class OptionData
-        {
-            [SerializeField]
-            private string m_Text;
-
-            public OptionData(string text)
-            {
-                m_Text = text;
-            }
-
-            public string text
-            {
-                get { return m_Text; }
-                set { m_Text = value; }
-            }
-        }
-
-        [SerializeField]
-        private List<OptionData> m_Options = new List<OptionData>();
-        [SerializeField]
-        private int m_Value;
-        private DropdownEvent m_OnValueChanged = new DropdownEvent();
-
-        public List<OptionData> options
-        {
-            get { return m_Options; }
-            set { m_Options = value; }
-        }
-
-        public DropdownEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        /// <summary>Clamped to the options; a change raises onValueChanged; ignored while there are no options.</summary>
-        public int value
-        {
-            get { return m_Value; }
-            set
-            {
-                if (value == m_Value || m_Options.Count == 0)
-                    return;
-                m_Value = Math.Clamp(value, 0, m_Options.Count - 1);
-                m_OnValueChanged.Invoke(m_Value);
-            }
-        }
-
         /// <summary>Closes the option list; no list is ever open here.</summary>
         public void Hide()
         {
@@ -323,15 +247,7 @@ namespace UnityEngine.UI
     public class Scrollbar : Selectable
     {
         [SerializeField]
-        private float m_Value;
-        [SerializeField]
         private float m_Size = 0.2f;
-
-        public float value
-        {
-            get { return m_Value; }
-            set { m_Value = Math.Clamp(value, 0f, 1f); }
-        }
 
         public float size
         {
@@ -343,28 +259,12 @@ namespace UnityEngine.UI
     public class ScrollRect : MonoBehaviour
     {
         [SerializeField]
-        private RectTransform m_Content;
-        [SerializeField]
         private float m_VerticalNormalizedPosition;
-        [SerializeField]
-        private float m_HorizontalNormalizedPosition;
-
-        public RectTransform content
-        {
-            get { return m_Content; }
-            set { m_Content = value; }
-        }
 
         public float verticalNormalizedPosition
         {
             get { return m_VerticalNormalizedPosition; }
             set { m_VerticalNormalizedPosition = Math.Clamp(value, 0f, 1f); }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return m_HorizontalNormalizedPosition; }
-            set { m_HorizontalNormalizedPosition = Math.Clamp(value, 0f, 1f); }
         }
     }
 
@@ -387,8 +287,6 @@ namespace UnityEngine.UI
         private float m_MinHeight = -1f;
         [SerializeField]
         private float m_PreferredWidth = -1f;
-        [SerializeField]
-        private float m_PreferredHeight = -1f;
 
         public float minHeight
         {
@@ -400,12 +298,6 @@ namespace UnityEngine.UI
         {
             get { return m_PreferredWidth; }
             set { m_PreferredWidth = value; }
-        }
-
-        public float preferredHeight
-        {
-            get { return m_PreferredHeight; }
-            set { m_PreferredHeight = value; }
         }
     }
 
@@ -496,12 +388,6 @@ namespace UnityEngine.UI
         private Vector2 m_CellSize = new Vector2(100f, 100f);
         [SerializeField]
         private Vector2 m_Spacing = Vector2.zero;
-
-        public Vector2 cellSize
-        {
-            get { return m_CellSize; }
-            set { m_CellSize = value; }
-        }
 
         public Vector2 spacing
         {
