@@ -88,19 +88,17 @@ namespace UnityEngine
 
         /// <summary>A fixed step: 20 frames per second.</summary>
         public static float deltaTime { get { return 0.05f; } }
-
-        public static float time { get { return (float)timeValue; } }
     }
 
     public static class SystemInfo
     {
-        public static int systemMemorySize { get { return 4096; } }
+        /// <summary>This machine's memory in megabytes, as .NET sees it (a container's limit, if any).</summary>
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
     }
 
     public enum CursorMode
     {
-        Auto = 0,
-        ForceSoftware = 1
+        Auto = 0
     }
 
     public static class Cursor

@@ -48,9 +48,6 @@ namespace UnityEngine
         /// <summary>The name of the last loaded scene.</summary>
         public static string CurrentScene { get { return Runtime.currentScene; } }
 
-        /// <summary>The live root objects in creation order, DontDestroyOnLoad ones included.</summary>
-        public static IEnumerable<GameObject> RootObjects { get { return Runtime.roots.ToArray(); } }
-
         public static void RegisterScene(string name, Action build)
         {
             Runtime.scenes[name] = build;
@@ -126,6 +123,12 @@ namespace UnityEngine
         public static void SetMousePosition(Vector3 screen)
         {
             Input.mousePositionValue = screen;
+        }
+
+        /// <summary>The touches Input reports (position and deltaPosition each) until set again; none lifts them.</summary>
+        public static void SetTouches(params Touch[] touches)
+        {
+            Input.touches = touches;
         }
 
         /// <summary>GetMouseButtonDown is true during the next frame; GetMouseButton stays true until MouseUp.</summary>
