@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J11, J12, J13 and J25: switching maps, dragging the map, the camera moved by the game, and a cell
-/// explored in the fog.
+/// J11, J12, J13 and J25: switching maps, dragging and pinching the map, the camera moved by the
+/// game, and a cell explored in the fog.
 /// </summary>
 public class MapTests
 {
@@ -47,6 +47,35 @@ public class MapTests
             Assert.Equal(screenMin.x, drag.LeftDown.bounds.min.x, 3);
             game.Drag("Game/Map", "GUICanvas/Buttons/Turn");
             Assert.Equal(-screenMin.y, drag.TopRight.bounds.max.y, 3);
+        }
+    }
+
+    [Fact]
+    public void APinchZoomsTheMapWithinItsLimitsAndMovesTheCellsUnderAPoint()
+    {
+        using (var game = TestGame.Playing())
+        {
+            var viewport = Engine.FindByPath("Game/Map/Viewport").transform;
+            var drag = Object.FindObjectOfType<MapDragController>();
+            var nc6 = GameContext.Current.City.Cells["NC6"];
+            // The map starts centred on NC6: a card dropped at the screen's centre lands there.
+            game.Drag("GUICanvas/CardBox", "GUICanvas");
+            Assert.Equal(1, nc6.WorkersCount);
+
+            // The spread is measured from the first frame the fingers moved (1.2 times apart) to the
+            // last (2 times), then the scale stops at 2.
+            game.Run("pinch 2");
+            Assert.Equal(5 / 3f, viewport.localScale.x, 3);
+            game.Run("pinch 2");
+            Assert.Equal(2f, viewport.localScale.x);
+            // Pinched in, the map shrinks until it fills the screen's width, and no more.
+            game.Run("pinch 0.1");
+            Assert.Equal(Camera.main.orthographicSize * 2 * Camera.main.aspect, drag.TopRight.bounds.max.x - drag.LeftDown.bounds.min.x, 3);
+
+            // NC6 has left the screen's centre: a card dropped there goes back to the box.
+            game.Drag("GUICanvas/CardBox", "GUICanvas");
+            Assert.Equal(1, nc6.WorkersCount);
+            Assert.Equal(1, GameContext.Current.BusyWorkers);
         }
     }
 
