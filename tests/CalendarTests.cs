@@ -46,8 +46,7 @@ public class CalendarTests
             game.EndTurn();
             game.EndTurn();
             game.Run("key F5");
-            game.Run("click GUICanvas/Buttons/Turn");
-            game.Run("wait 5");
+            game.EndTurn(false);
             Assert.Contains(Top + "Header: \"" + LocalizationManager.Get("rate_header") + "\"", game.Screen);
             game.Run("click " + Top + "ButtonsGroup/DialogButton(Clone)#1");
             Assert.Equal(new[] { GlobalConfig.Instance.GooglePlayUrl }, Engine.OpenedUrls);
@@ -59,8 +58,7 @@ public class CalendarTests
             game.Run("wait 5");
             game.Run("key F9");
             game.Run("wait 8");
-            game.Run("click GUICanvas/Buttons/Turn");
-            game.Run("wait 5");
+            game.EndTurn(false);
             Assert.Equal(4, GameContext.Current.Turn);
             Assert.DoesNotContain(LocalizationManager.Get("rate_header"), game.Screen);
             Assert.Empty(Engine.Errors);
