@@ -53,14 +53,13 @@ public class CellResourceContext : Context
         get { return cellResource.Productivity; }
         set 
         { 
-            // The stored productivity is clamped at zero, but production is computed from the
-            // unclamped value.
+            // The stored productivity is clamped at zero, and production is computed from it.
             cellResource.Productivity = Mathf.Max(0, value);
             // A cell produces only while it has no tasks and the resource is unlocked; output is
             // productivity times workers.
             if (cell.TasksCount == 0 && resourceContext.IsUnlocked)
             {
-                source.Production = value * cell.WorkersCount;
+                source.Production = cellResource.Productivity * cell.WorkersCount;
             }
             else
             {

@@ -57,6 +57,7 @@ public class CultController : UIController, IDialog {
 		if (SelectedCult != null)
 			SelectedCult.NotifySubscribers ();
 		SelectedCult = null;
+		UpdateHonorButton();
 		cultCanvas.gameObject.SetActive (true);
 	}
 

@@ -58,7 +58,11 @@ public class DialogDecorator : MonoBehaviour
             return;
         }
 
-        transform.localPosition = originalPosition;
+        // Only a dialog still hidden for its first draw is put back, so a moved dialog stays.
+        if (transform.localPosition == REDRAW_POSITION)
+        {
+            transform.localPosition = originalPosition;
+        }
     }
 
     public void RebuildBorders()

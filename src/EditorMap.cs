@@ -37,7 +37,7 @@ public class EditorMap : MonoBehaviour
 		{
 			for (float x = cloudWidth / 2f; x > -cloudWidth / 2f;)
 			{
-				var sprite = FogSprites[UnityEngine.Random.Range(0, FogSprites.Count - 1)];
+				var sprite = FogSprites[UnityEngine.Random.Range(0, FogSprites.Count)];
 				// Clouds step right to left by about a quarter of the sprite width, varied by
 				// ±10%.
 				x -= (Random.Range(0.9f, 1.1f)) * FogSprites[0].bounds.size.x / 4f;

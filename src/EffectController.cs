@@ -10,6 +10,8 @@ public class EffectController : MonoBehaviour {
 	[SerializeField]
 	DigitalRuby.RainMaker.RainScript2D Rain;
 	AudioSource sandstormSource;
+	Coroutine rainCoroutine;
+	Coroutine sandstormSoundCoroutine;
 
 	public float Speed = 1f;
 	/// <summary>
@@ -30,7 +32,10 @@ public class EffectController : MonoBehaviour {
 	/// </summary>
 	public void SetRain(float value)
 	{
-		StartCoroutine (SetRainCoroutine (value));
+		// A new target replaces the running change, so two changes never pull against each other.
+		if (rainCoroutine != null)
+			StopCoroutine (rainCoroutine);
+		rainCoroutine = StartCoroutine (SetRainCoroutine (value));
 	}
 
 	/// <summary>
@@ -43,11 +48,10 @@ public class EffectController : MonoBehaviour {
 
 	IEnumerator SetRainCoroutine(float val)
 	{
-		// Steps intensity toward the target by Speed per second, clamped to 0..1; it ends only
-		// when the float matches exactly, and exact matches happen reliably at the clamped 0 or 1
-		// ends.
+		// Steps intensity toward the target by Speed per second, clamped to 0..1; the last step
+		// lands on the target, which ends the loop.
 		while (Rain.RainIntensity != val && Rain.RainIntensity >= 0 && Rain.RainIntensity <= 1) {
-			Rain.RainIntensity += Mathf.Sign (val - Rain.RainIntensity) * Speed * Time.deltaTime;
+			Rain.RainIntensity = Mathf.MoveTowards (Rain.RainIntensity, val, Speed * Time.deltaTime);
 			if (Rain.RainIntensity > 1)
 				Rain.RainIntensity = 1;
 			if (Rain.RainIntensity < 0)
@@ -58,16 +62,16 @@ public class EffectController : MonoBehaviour {
 
 	IEnumerator SetSandstormSound(float value)
 	{
-		// Fading in starts from silence; volume is capped at the current sound setting.
+		// Fading in starts from silence; volume is capped at the current sound setting, and the
+		// fade ends at that cap when the setting is lowered meanwhile.
 		if (value > 0) {
 			sandstormSource.Play ();
 			sandstormSource.volume = 0;
 		}
 
-		while (value != sandstormSource.volume) {
+		while (Mathf.Min (value, GlobalState.Instance.SoundsVolume) != sandstormSource.volume) {
 			yield return null;
-			var delta = value - sandstormSource.volume;
-			sandstormSource.volume += Mathf.Sign (delta) * Time.deltaTime;                    
+			sandstormSource.volume = Mathf.MoveTowards (sandstormSource.volume, value, Time.deltaTime);
 			if (sandstormSource.volume < 0)
 				sandstormSource.volume = 0;
 			if (sandstormSource.volume > GlobalState.Instance.SoundsVolume)
@@ -85,7 +89,10 @@ public class EffectController : MonoBehaviour {
 	{
 		// Sound fades in for any positive rate and out at zero, before the rate is clamped to
 		// 0..SandstormMax.
-		StartCoroutine(SetSandstormSound (r > 0 ? GlobalState.Instance.SoundsVolume : 0));
+		// A new fade replaces the running one, so a fade in and a fade out never cancel each other.
+		if (sandstormSoundCoroutine != null)
+			StopCoroutine (sandstormSoundCoroutine);
+		sandstormSoundCoroutine = StartCoroutine(SetSandstormSound (r > 0 ? GlobalState.Instance.SoundsVolume : 0));
 		if (r > SandstormMax)
 			r = SandstormMax;
 		if (r < 0)

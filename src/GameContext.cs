@@ -671,10 +671,15 @@ public class GameContext : Context
 
     public bool CanRunEvent(string eId)  //! returns false if the event has unfulfilled requirements
     {
-        var canBeRun = Events[eId].CanWeStart(); //< may load event
-        // collect dead events after all requirements are checked to prevent event deletion by .Finished event property
-        Events[eId].State = EventState.Finished;
-        Events.CollectDeadEvents();
+        var checkedEvent = Events[eId];
+        var canBeRun = checkedEvent.CanWeStart(); //< may load event
+        // collect dead events after all requirements are checked to prevent event deletion by .Finished event property;
+        // an event that is queued or running is left as it is
+        if (checkedEvent.State != EventState.Waiting && checkedEvent.State != EventState.Run)
+        {
+            checkedEvent.State = EventState.Finished;
+            Events.CollectDeadEvents();
+        }
         return canBeRun;
     }
 

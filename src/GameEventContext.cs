@@ -13,7 +13,7 @@ public class GameEventContext : Context
     public GameEventContext(GameEvent e)
     {
         _event = e;
-        _event.RefsCount++;
+        System.Threading.Interlocked.Increment(ref _event.RefsCount);
     }
 
     public GameEvent Event
@@ -141,7 +141,7 @@ public class GameEventContext : Context
     /// </summary>
     ~GameEventContext()
     {
-        _event.RefsCount--;
+        System.Threading.Interlocked.Decrement(ref _event.RefsCount);
         _event = null;
     }
 }

@@ -88,7 +88,6 @@ public class GameScaler : MonoBehaviour {
         {
             GameScale = GameScale.SD;
         }
-        GameScale = GameScale.SD;
     }
     static float GetScaleFactor(int pixelHeight)
     {

@@ -239,7 +239,11 @@ public class GameStateController : MonoBehaviour
     }
 
     void OnDestroy() {
-        MainController.RemoveLoadingListener(loaderController.OnLoadProgress);
+        // A missing loader registered no listener; a destroyed one still has its listener removed.
+        if ((object)loaderController != null)
+        {
+            MainController.RemoveLoadingListener(loaderController.OnLoadProgress);
+        }
 
     }
 

@@ -14,4 +14,9 @@ public class LoadinfSceneController : MonoBehaviour
         System.GC.Collect(3, System.GCCollectionMode.Forced);
     }
 
+    void OnDestroy()
+    {
+        MainController.RemoveLoadingListener(loaderController.OnLoadProgress);
+    }
+
 }

@@ -185,9 +185,8 @@ public class MapDragController : MonoBehaviour
             var delta = scaleCenter - Viewport.transform.localPosition;
             delta.z = 0;
 
-            // The shift uses the requested step, not the step left after FitScale clamped the
-            // scale.
-            Viewport.transform.position -= delta * scale;
+            // The shift uses the step left after FitScale clamped the scale.
+            Viewport.transform.position += delta * (prevScale.x - Viewport.transform.localScale.x);
             FitBest();
         }
     }
@@ -450,8 +449,8 @@ public class MapDragController : MonoBehaviour
             yield return null;
         }
 
-        // Finishes the zoom after the position is reached, stopping early if the edge clamping
-        // blocks progress.
+        // Finishes the zoom after the position is reached, stopping early once the edge or scale
+        // clamping blocks progress.
         while (Viewport.transform.localScale.x != target_scale && usefullMove)
         {
             Rescale(target_scale);
@@ -461,6 +460,10 @@ public class MapDragController : MonoBehaviour
             if (Mathf.Abs(delta.magnitude - prevLength) < 0.01f) // The problem is trying to move further than limit
             {
                 usefullMove = false;
+            }
+            else
+            {
+                prevLength = delta.magnitude;
             }
 
             yield return null;

@@ -44,7 +44,7 @@ public class MapObjectView : ContextView<MapObjectContext>
     /// </summary>
     public void Actualize()
     {
-        if (GetContext().IsVisible && !animating && mapController.GetContext().MapObjects.ContainsValue(GetContext()))
+        if (GetContext().IsVisible && mapController.GetContext().MapObjects.ContainsValue(GetContext()))
         {
             OnShowIm(true);
         }
@@ -85,8 +85,8 @@ public class MapObjectView : ContextView<MapObjectContext>
     private IEnumerator FadeOut()
     {
         fadeController.FadeOut(1);
-        spriteRenderer.enabled = false;
         yield return new WaitForSeconds(1);
+        spriteRenderer.enabled = false;
 
         animating = false;
     }

@@ -508,9 +508,9 @@ public class MapViewController : ContextView<MapContext>
         {
             for (float x = cityWorldSizeX/2; x > -cityWorldSizeX/2; )
             {
-                // Random.Range with integers excludes the upper bound, so the last sprite in
-                // FogSprites is never picked; the list must hold at least two sprites.
-                var fogSprite = FogSprites[UnityEngine.Random.Range(0, FogSprites.Count - 1)];
+                // Random.Range with integers excludes the upper bound, so any sprite in FogSprites
+                // may be picked.
+                var fogSprite = FogSprites[UnityEngine.Random.Range(0, FogSprites.Count)];
                 x -= UnityEngine.Random.Range(0.9f, 1.1f)*FogSprites[0].bounds.size.x/4;
 
                 var fog = new GameObject();

@@ -1,14 +1,15 @@
 using Newtonsoft.Json;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 
 /// <summary>
 /// Every model registers itself under a new Guid in one static map, and GetByID resolves through
-/// it.
+/// it. The map is concurrent because finalizers run on the collector's thread.
 /// </summary>
 public class Model {
     Guid _modelId;
-    static Dictionary<Guid, Model> guidToModelMap = null;
+    static ConcurrentDictionary<Guid, Model> guidToModelMap = null;
     /// <summary>
     /// Clearing ids first makes later ModelID setters and finalizers find nothing to remove.
     /// </summary>
@@ -42,29 +43,30 @@ public class Model {
     public Guid ModelID {
         get { return _modelId; }
         // Changing the id moves the entry; Empty unregisters it, and an id already taken leaves
-        // this object unregistered.
+        // this object unregistered. Only this object's own entry is removed.
         set {
-            guidToModelMap.Remove(_modelId);
+            guidToModelMap.TryRemove(new KeyValuePair<Guid, Model>(_modelId, this));
             _modelId = value;
-            if (_modelId != Guid.Empty && !guidToModelMap.ContainsKey(_modelId)) {
-                guidToModelMap.Add(_modelId, this);
+            if (_modelId != Guid.Empty) {
+                guidToModelMap.TryAdd(_modelId, this);
             }
         }
     }
 
     public Model() {
         if (guidToModelMap == null) {
-            guidToModelMap = new Dictionary<Guid, Model>();
+            guidToModelMap = new ConcurrentDictionary<Guid, Model>();
         }
         _modelId = System.Guid.NewGuid();
-        guidToModelMap.Add(ModelID, this);
+        guidToModelMap.TryAdd(ModelID, this);
     }
 
     /// <summary>
-    /// Entries in the static map keep models reachable, so this runs only after an entry is gone.
+    /// Entries in the static map keep models reachable, so this runs only after an entry is gone;
+    /// an entry of another model under the same id stays.
     /// </summary>
     ~Model() {
-        guidToModelMap.Remove(ModelID);
+        guidToModelMap.TryRemove(new KeyValuePair<Guid, Model>(ModelID, this));
         ModelID = System.Guid.Empty;
     }
 }

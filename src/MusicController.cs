@@ -15,6 +15,8 @@ public class MusicController : MonoBehaviour
 		if (instance != null)
 		{
             Destroy(gameObject);
+			// Destroy waits for the frame's end; this copy must not update until then.
+			enabled = false;
 			return;
 		}
 

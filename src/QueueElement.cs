@@ -43,12 +43,12 @@ internal class QueueElement : IComparable<QueueElement>
 
     /// <summary>
     /// Elements without a Locker sort before every locked element, so free-standing effects run
-    /// ahead of event-bound ones when the list is sorted.
+    /// ahead of event-bound ones when the list is sorted; two of them compare equal.
     /// </summary>
     public int CompareTo(QueueElement other)
     {
         if (Locker == null) {
-            return -1;
+            return other.Locker == null ? 0 : -1;
         }
         if (other.Locker == null)
         {

@@ -166,8 +166,8 @@ public class SaveLoadController : MonoBehaviour
     {
         DeleteButton.interactable = SelectedSave != null && SelectedSave.IsUsed;
 
-        // Saving is allowed into any slot. Loading needs a selected slot that is used.
-        SaveLoadButton.interactable = State == SaveLoadState.Save || (SelectedSave != null && (SelectedSave.IsUsed));
+        // Saving is allowed into any selected slot. Loading needs a selected slot that is used.
+        SaveLoadButton.interactable = SelectedSave != null && (State == SaveLoadState.Save || SelectedSave.IsUsed);
     }
 
 

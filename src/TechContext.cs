@@ -65,14 +65,15 @@ public class TechContext : Context, IComparable<TechContext>
         get
         {
             // Resolved lazily on first access, so every prerequisite must be constructed first or
-            // the lookup throws KeyNotFoundException.
+            // the lookup throws KeyNotFoundException; only a complete list is kept.
             if (_requirements == null)
             {
-                _requirements = new List<TechContext>();
+                var requirements = new List<TechContext>();
                 foreach (string techId in _tech.Requirements)
                 {
-                    _requirements.Add(allTechs[techId]);
+                    requirements.Add(allTechs[techId]);
                 }
+                _requirements = requirements;
             }
             return _requirements;
         }
@@ -83,7 +84,7 @@ public class TechContext : Context, IComparable<TechContext>
 		get
 		{
 			// If a prerequisite cannot be resolved, the error is logged and the tech is reported
-			// as having all requirements done.
+			// as not having all requirements done.
 			try
 			{
 				foreach (TechContext tc in
@@ -98,6 +99,7 @@ public class TechContext : Context, IComparable<TechContext>
 			catch
 			{
 				Debug.LogErrorFormat("Error reading requirements for {0} technology!", ID);
+				return false;
 			}
             return true;
 		}

@@ -38,6 +38,8 @@ public class TechController : UIController, IDialog
 
     private List<TechContext> techs;
 
+    private Coroutine scrollCoroutine;
+
     private void Start()
     {
         Content.DeleteAllChildren();
@@ -125,7 +127,12 @@ public class TechController : UIController, IDialog
         // Clamped to the range from -maxDrag to 0, so the strip never scrolls past either end.
         position = Mathf.Max(Mathf.Min(position, 0), -maxDrag);
 
-        StartCoroutine(ScrollToActualCoroutine(position));
+        // A new target replaces the running scroll, so two scrolls never pull against each other.
+        if (scrollCoroutine != null)
+        {
+            StopCoroutine(scrollCoroutine);
+        }
+        scrollCoroutine = StartCoroutine(ScrollToActualCoroutine(position));
     }
 
     IEnumerator ScrollToActualCoroutine(float position)

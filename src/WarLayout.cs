@@ -115,8 +115,6 @@ public class WarLayout : InformationLayout
         currentGameEvent.Set("enemy_strength", enemyStrength);
 
         stepTime = step_time;
-        // The first step runs at once; later steps are scheduled by Invoke.
-        BattleStep();
 
         // Replaces the attack and cancel buttons with a single step-back button for the running
         // battle.
@@ -133,6 +131,9 @@ public class WarLayout : InformationLayout
             }
             ));
 
+        // The first step runs at once, after the step-back button, so a battle that ends on it
+        // keeps the result's buttons; later steps are scheduled by Invoke.
+        BattleStep();
     }
 
     /// <summary>

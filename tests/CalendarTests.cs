@@ -35,6 +35,20 @@ public class CalendarTests
 #pragma warning restore CS0618
             Assert.False(storm.isPlaying);
             Assert.Empty(Engine.Errors);
+
+            // Light rain settles, and the next change is not held back by it.
+            game.Run("call EffectController.SetRain 0.5");
+            game.Run("wait 2");
+            Assert.Equal(0.5f, rain.RainIntensity);
+            game.Run("call EffectController.SetRain 0");
+            game.Run("wait 2");
+            Assert.Equal(0f, rain.RainIntensity);
+            // A sandstorm ended before its sound has faded in still falls silent.
+            game.Run("call EffectController.SetSandstorm 1");
+            game.Run("call EffectController.SetSandstorm 0");
+            game.Run("wait 3");
+            Assert.False(storm.isPlaying);
+            Assert.Equal(GlobalState.Instance.SoundsVolume, storm.volume);
         }
     }
 

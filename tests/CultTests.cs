@@ -75,9 +75,10 @@ public class CultTests
 
             var cell = GameContext.Current.Egypt.Cells["EG1"];
             var icon = Engine.FindByPath("Game/Map/Viewport/CellsContainer/EG1").GetComponentInChildren<MapIconView>();
-            Assert.Equal("icon_tribe_hawk", icon.IconId);
+            // A 1080 pixel high screen takes the HD variants.
+            Assert.Equal("icon_tribe_hawk_hd", icon.IconId);
             var colours = new[] { "work_azure", "work_yellow", "work_red" };
-            Assert.Equal(colours[(int)cell.TribeRelationship], icon.BackgroundId);
+            Assert.Equal(colours[(int)cell.TribeRelationship] + "_hd", icon.BackgroundId);
             Assert.Empty(Engine.Errors);
         }
     }

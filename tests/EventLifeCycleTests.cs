@@ -46,10 +46,11 @@ public class EventLifeCycleTests
             Assert.Equal(1, Number(e, "begun"));
             Assert.True(GameEventController.Instance.IsEventActive("probe"));
 
-            // Queued again while it runs: nothing happens.
+            // Queued again while it runs: nothing happens. Asking whether it could start leaves it running.
             GameContext.Current.RunEvent("probe");
             game.Run("wait 1");
             Assert.Equal(1, Number(e, "begun"));
+            Assert.True(GameContext.Current.CanRunEvent("probe"));
             Assert.Equal(EventState.Run, e.State);
         }
     }

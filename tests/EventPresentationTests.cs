@@ -78,7 +78,8 @@ public class EventPresentationTests
             game.Run("wait 2");
             Assert.Contains(Raid + "Message: \"7 people live in a city made for 6.\"", game.Screen);
             var layout = Engine.FindByPath(Raid.TrimEnd('/')).GetComponent<TwoFrescLayout>();
-            Assert.Equal("fresc_tents", layout.SecondFresc.sprite.name);
+            // The HD variant, for a 1080 pixel high screen.
+            Assert.Equal("fresc_tents_hd", layout.SecondFresc.sprite.name);
 
             game.Run("click " + Raid + "ButtonsGroup/DialogButton(Clone)#1");
             game.Run("wait 1");
@@ -184,6 +185,30 @@ public class EventPresentationTests
             Assert.DoesNotContain(War, game.Screen);
             Assert.Equal(EventState.Finished, GameContext.Current.Events["tech_bronze"].State);
             Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void ABattleOverOnItsFirstStepShowsOnlyItsResult()
+    {
+        using (var game = TestGame.Playing())
+        {
+            game.ResearchPottery();
+            game.Explore(2);
+            game.Run("click GUICanvas/Techs/TechCanvas/Close");
+            game.Run("wait 2");
+            // Two rounds already fought: the first step is the last.
+            GameContext.Current.Events["tech_bronze"].DoString("rounds = 2");
+            game.Run("click " + War + "ButtonsGroup/DialogButton(Clone)#1");
+            game.Run("wait 0.1");
+            Assert.Contains(War + "Header: \"Victory\"", game.Screen);
+            Assert.Contains(War + "ButtonsGroup/DialogButton(Clone)/Label: \"" + LocalizationManager.Get("ui_close_button") + "\"", game.Screen);
+            Assert.DoesNotContain(LocalizationManager.Get("ui_battle_step_back"), game.Screen);
+
+            game.Run("click " + War + "ButtonsGroup/DialogButton(Clone)");
+            game.Run("wait 2");
+            Assert.Equal("won", Functions("battle_outcome"));
+            Assert.DoesNotContain(War, game.Screen);
         }
     }
 

@@ -97,6 +97,20 @@ public class MapTests
             Assert.Equal(-Camera.main.ScreenToWorldPoint(Vector3.zero).x, Object.FindObjectOfType<MapDragController>().TopRight.bounds.max.x, 3);
             Assert.InRange(quarry.position.x, 0, 1);
             Assert.Equal(0, quarry.position.y, 3);
+
+        }
+    }
+
+    [Fact]
+    public void AGlideAskingForMoreZoomThanTheMapAllowsStopsAtTheLimitAndFreesTheCamera()
+    {
+        using (var game = TestGame.Playing())
+        {
+            Object.FindObjectOfType<MapDragController>().LookToAsync(GameContext.Current.City.Cells["NC6"], 3);
+            game.Run("wait 4");
+            Assert.Equal(2f, Engine.FindByPath("Game/Map/Viewport").transform.localScale.x);
+            Assert.False(EffectQueue.IsRunning);
+            Assert.Contains("GUICanvas/Buttons/Turn [button on]", game.Screen);
         }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -85,6 +86,7 @@ public class SaveLoadTests
             game.Run("key F5");
             OpenPanel(game, "Save");
             Assert.DoesNotContain("Quicksave", game.Screen);
+            Assert.Contains("GUICanvas/SaveLoad/SaveLoadButton [button off]", game.Screen);
             game.Run("click " + Slots + "#3");
             game.Run("click GUICanvas/SaveLoad/SaveLoadButton");
             game.Run("click GUICanvas/SaveLoad/Close");
@@ -140,7 +142,20 @@ public class SaveLoadTests
             game.EndTurn(false);
             Assert.Equal(next, State());
             Assert.Empty(Engine.Errors);
+
+            // A model given an id already taken stays out of the map, and collecting it leaves the owner there.
+            var cell = Model.GetByID(gc.FindCell("NC6").ModelId);
+            Twin(cell.ModelID);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.Same(cell, Model.GetByID(cell.ModelID));
         }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    static void Twin(Guid id)
+    {
+        new Model().ModelID = id;
     }
 
     [Fact]

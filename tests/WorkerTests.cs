@@ -48,6 +48,11 @@ public class WorkerTests
             Assert.Contains("ResourcePanelView_food/ProductivityLabel: \"+2\"", game.Screen);
             Assert.Contains("FreeWorkersCount/Label: \"2\"", game.Screen);
 
+            // A productivity pushed below zero stops at zero, and so does the cell's output.
+            gc.City.Cells["NC6"].CellResources["food"].Productivity = -1;
+            Assert.Equal(0f, food.Production);
+            gc.City.Cells["NC6"].CellResources["food"].Productivity = 2;
+
             float foodBefore = food.Count;
             game.Run("click GUICanvas/Population/AddWorker");
             Assert.Equal(4, gc.Population);
