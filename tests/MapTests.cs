@@ -97,7 +97,6 @@ public class MapTests
             Assert.Equal(-Camera.main.ScreenToWorldPoint(Vector3.zero).x, Object.FindObjectOfType<MapDragController>().TopRight.bounds.max.x, 3);
             Assert.InRange(quarry.position.x, 0, 1);
             Assert.Equal(0, quarry.position.y, 3);
-
         }
     }
 
