@@ -218,6 +218,8 @@ public class GameStateController : MonoBehaviour
 
     //Shows the scene's loader and adjusts it for loading
     private static void ActivateLoader(bool hack = false) {
+        // A turn's autosave still waiting for the effect queue belongs to the game being left.
+        EffectQueue.QueueFinished -= GameController.Autosave;
         // Needs a GameStateController in the current scene; a missing loaderController just skips
         // the loader.
         LoaderController con = FindObjectOfType<GameStateController>().loaderController;

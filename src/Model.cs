@@ -45,7 +45,7 @@ public class Model {
         // Changing the id moves the entry; Empty unregisters it, and an id already taken leaves
         // this object unregistered. Only this object's own entry is removed.
         set {
-            guidToModelMap.TryRemove(new KeyValuePair<Guid, Model>(_modelId, this));
+            ((ICollection<KeyValuePair<Guid, Model>>)guidToModelMap).Remove(new KeyValuePair<Guid, Model>(_modelId, this));
             _modelId = value;
             if (_modelId != Guid.Empty) {
                 guidToModelMap.TryAdd(_modelId, this);
@@ -66,7 +66,7 @@ public class Model {
     /// an entry of another model under the same id stays.
     /// </summary>
     ~Model() {
-        guidToModelMap.TryRemove(new KeyValuePair<Guid, Model>(ModelID, this));
+        ((ICollection<KeyValuePair<Guid, Model>>)guidToModelMap).Remove(new KeyValuePair<Guid, Model>(ModelID, this));
         ModelID = System.Guid.Empty;
     }
 }

@@ -139,6 +139,12 @@ public class SaveLoadController : MonoBehaviour
                 Save(SelectedSave);
             }
         });
+        // The autosave and quicksave slots are hidden here, so a choice of one made for loading
+        // is dropped.
+        if (SelectedSave != null && (SelectedSave.Number == GameStateController.AUTOSAVE_KEY || SelectedSave.Number == GameStateController.QUICKSAVE_KEY))
+        {
+            Select(null);
+        }
 
         gameObject.SetActive(true);
         UpdateButtons();

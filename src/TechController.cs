@@ -96,6 +96,8 @@ public class TechController : UIController, IDialog
 
     public void Show()
     {
+        // The kept selection may have become affordable or not while the dialog was closed.
+        UpdateExploreButton();
         techCanvas.gameObject.SetActive(true);
     }
 

@@ -127,6 +127,7 @@ public class WarLayout : InformationLayout
                 end = true;
                 MusicController mcontroller = FindObjectOfType<MusicController>();
                 mcontroller.SwitchMusic("game");
+                sc.StopBattle();
                 Callback(cancel_callback);
             }
             ));

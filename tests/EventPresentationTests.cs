@@ -183,6 +183,8 @@ public class EventPresentationTests
             game.Run("wait 4");
             Assert.Equal("lost", Functions("battle_outcome"));
             Assert.DoesNotContain(War, game.Screen);
+            // The fight sounds stop with the retreat.
+            Assert.False(Engine.FindByPath("Game/Sound").GetComponent<AudioSource>().isPlaying);
             Assert.Equal(EventState.Finished, GameContext.Current.Events["tech_bronze"].State);
             Assert.Empty(Engine.Errors);
         }

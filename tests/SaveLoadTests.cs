@@ -115,6 +115,13 @@ public class SaveLoadTests
             Assert.False(GameStateController.GetSaveMap()[0].IsUsed);
             Assert.DoesNotContain(Slots + "#3/MainState", game.Screen);
             Assert.Contains("GUICanvas/SaveLoad/SaveLoadButton [button off]", game.Screen);
+
+            // The quicksave chosen for loading is hidden from saving, and so is its choice.
+            game.Run("click " + Slots + "#2");
+            game.Run("click GUICanvas/SaveLoad/Close");
+            game.Run("click GUICanvas/GameMenu/MenuCanvas/Save");
+            game.Run("wait 1");
+            Assert.Contains("GUICanvas/SaveLoad/SaveLoadButton [button off]", game.Screen);
         }
     }
 
@@ -171,6 +178,23 @@ public class SaveLoadTests
             Assert.Equal(2, GameStateController.GetSaveMap()[GameStateController.AUTOSAVE_KEY].Turn);
             game.EndTurn();
             game.Run("wait 10");
+            Assert.Equal(2, GameStateController.GetSaveMap()[GameStateController.AUTOSAVE_KEY].Turn);
+        }
+    }
+
+    [Fact]
+    public void AQuickloadWhileATurnsEffectsPlayLeavesTheAutosaveAlone()
+    {
+        using (var game = new TestGame())
+        {
+            StartPlaying(game);
+            game.Run("key F5");
+            game.EndTurn();
+            game.EndTurn(false);
+            Assert.True(EffectQueue.IsRunning);
+            game.Run("key F9");
+            game.Run("wait 8");
+            Assert.Equal(1, GameContext.Current.Turn);
             Assert.Equal(2, GameStateController.GetSaveMap()[GameStateController.AUTOSAVE_KEY].Turn);
         }
     }
