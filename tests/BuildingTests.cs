@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J21: buildings chosen in the buildings dialog, built by workers on the building card, cancelled;
-/// and J33, the full-screen picture of a built level.
+/// Buildings chosen in the buildings dialog, built by workers on the building card, cancelled;
+/// and the full-screen picture of a built level.
 /// </summary>
 public class BuildingTests
 {

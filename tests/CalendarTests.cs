@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J35 and J40: what the calendar's script does by turn, the weather and a sound, then the rating
+/// What the calendar's script does by turn, the weather and a sound, then the rating
 /// question.
 /// </summary>
 public class CalendarTests
@@ -67,8 +67,7 @@ public class CalendarTests
             Assert.True(GlobalState.Instance.WasEverRated);
             Assert.Equal(GlobalConfig.Instance.Version, GlobalState.Instance.LastRatedVersion);
 
-            // Back to turn 3 once the turn's effects are over (a quickload while they play meets the
-            // turn's pending autosave, slip 6.27): turn 4 comes again, without the question.
+            // Back to turn 3 once the turn's effects are over: turn 4 comes again, without the question.
             game.Run("wait 5");
             game.Run("key F9");
             game.Run("wait 8");

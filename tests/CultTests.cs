@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J27: honouring a cult in the cults dialog, and the cult cells of the land map.
+/// Honouring a cult in the cults dialog, and the cult cells of the land map.
 /// </summary>
 public class CultTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J43: the map editor's scene, its clouds over the map and the cells they leave clear.
+/// The map editor's scene, its clouds over the map and the cells they leave clear.
 /// </summary>
 public class EditorTests
 {

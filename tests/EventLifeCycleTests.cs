@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J28: the life cycle of a Lua event — CanWeStart, Begin, Step and Duration, IsEnded, End, Next,
+/// The life cycle of a Lua event — CanWeStart, Begin, Step and Duration, IsEnded, End, Next,
 /// and unloading — run by the game's event controller over a played game.
 /// </summary>
 public class EventLifeCycleTests

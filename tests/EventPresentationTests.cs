@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J29–J32: what the event scripts show through UIProxy — dialogs and choices, icons, a battle,
+/// What the event scripts show through UIProxy — dialogs and choices, icons, a battle,
 /// the scores screen, button locks and tooltips, ExecuteInQueue (the full-screen picture is in
 /// BuildingTests).
 /// </summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J19 and J20: the in-game menu's new game through the scores screen, and the exit confirmation
+/// The in-game menu's new game through the scores screen, and the exit confirmation
 /// (its exit to the main menu is in EventPresentationTests, with the scores screen).
 /// </summary>
 public class GameMenuTests

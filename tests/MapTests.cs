@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J11, J12, J13 and J25: switching maps, dragging and pinching the map, the camera moved by the
+/// Switching maps, dragging and pinching the map, the camera moved by the
 /// game, and a cell explored in the fog.
 /// </summary>
 public class MapTests

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J4, J6 and J9: the main menu's information notice, its Exit, and its social and help links.
+/// The main menu's information notice, its Exit, and its social and help links.
 /// </summary>
 public class MenuTests
 {

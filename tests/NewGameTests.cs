@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J1–J3: a new game from the main menu, through the start bonuses and the tutorial question.
+/// A new game from the main menu, through the start bonuses and the tutorial question.
 /// </summary>
 public class NewGameTests
 {

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J26: researching a tech in the techs dialog.
+/// Researching a tech in the techs dialog.
 /// </summary>
 public class ResearchTests
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Save, load, delete, quicksave, quickload and autosave (J14-J18).
+/// Save, load, delete, quicksave, quickload and autosave.
 /// </summary>
 public class SaveLoadTests
 {

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J36, J38, J41 and J42: the screenshot and hide keys, the wait cursor, the debug overlay and the
+/// The screenshot and hide keys, the wait cursor, the debug overlay and the
 /// UI scale.
 /// </summary>
 public class ScreenTests

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The settings panel (J7).
+/// The settings panel.
 /// </summary>
 public class SettingsTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J10 and J34: the end of a turn, and the HUD that shows its results.
+/// The end of a turn, and the HUD that shows its results.
 /// </summary>
 public class TurnTests
 {

@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// J23's warriors: the buttons that send citizens to the army, and the army in the raiders' battle.
+/// The warriors: the buttons that send citizens to the army, and the army in the raiders' battle.
 /// </summary>
 public class WarriorTests
 {

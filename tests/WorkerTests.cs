@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J22–J24: worker cards dragged onto cells, the worker and warrior buttons, and cell tasks (a task
-/// done: MapTests, the scouts back from the hills).
+/// Worker cards dragged onto cells, the worker buttons, and cell tasks (a task done: MapTests, the
+/// scouts back from the hills; the warrior buttons: WarriorTests).
 /// </summary>
 public class WorkerTests
 {
