@@ -119,7 +119,7 @@ public class AuthorsController : MonoBehaviour {
 
 	void AddHeader(string value)
 	{
-		var h = (Text)Instantiate (Header);
+		var h = Instantiate (Header);
 		h.text = LocalizationManager.Get (value);
 		h.transform.SetParent (Container.transform);
 		h.transform.localScale = Vector3.one;
@@ -127,7 +127,7 @@ public class AuthorsController : MonoBehaviour {
 
 	void AddText(string value)
 	{
-		var h = (Text)Instantiate (Regular);
+		var h = Instantiate (Regular);
 		h.text = LocalizationManager.Get (value);
 		h.transform.SetParent (Container.transform);
 		h.transform.localScale = Vector3.one;
@@ -135,7 +135,7 @@ public class AuthorsController : MonoBehaviour {
 
 	void AddLogo(string logo)
 	{
-		var h = (Image)Instantiate (Logo);
+		var h = Instantiate (Logo);
 		h.sprite = LogoProvider.Get (logo);
 		h.transform.SetParent (Container.transform);
 		h.transform.localScale = Vector3.one;

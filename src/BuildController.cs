@@ -49,7 +49,7 @@ public class BuildController : UIController, IDialog {
 				AddDummy();
 				index++;
 			}
-			var instanceBuild = (BuildingView)Instantiate(buildPrefab);
+			var instanceBuild = Instantiate(buildPrefab);
 			instanceBuild.BindWith(build);
 			// Every card listens to resources, techs and all buildings because its state depends
 			// on each of them.

@@ -107,7 +107,7 @@ public class CellView : ContextView<CellContext>, ICardHolder {
                 this.workerView.SetAnimation(this.GetContext().CellType.WorkerAnimation);
 			}
 			
-			// The count label appears only on cells holding more than one worker, e.g. 2/3.
+			// The count label appears only on cells with room for more than one worker, e.g. 1/3.
 			this.WorkersCountLabel.gameObject.SetActive(GetContext().Capacity > 1);
 			this.WorkersCountLabel.Text = string.Format("{0}/{1}", GetContext().WorkersCount, GetContext().Capacity);
 		}
@@ -294,7 +294,7 @@ public class CellView : ContextView<CellContext>, ICardHolder {
             var complexity = GetContext().CurrentCellTask.Complexity - GetContext().CurrentCellTask.Progress;
             // Turns left divide remaining work by workers and round up: 10 left with 3 workers
             // gives 4.
-            complexity = this.GetContext().WorkersCount > 0 ? Mathf.CeilToInt((float)complexity / (float)this.GetContext().WorkersCount) : complexity;
+            complexity = this.GetContext().WorkersCount > 0 ? Mathf.CeilToInt((float)complexity / this.GetContext().WorkersCount) : complexity;
             
             string label = complexity.ToString();
 

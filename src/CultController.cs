@@ -32,7 +32,7 @@ public class CultController : UIController, IDialog {
 		foreach (var cult in cults) {
 
 			cult.SubscribeView (this);
-			CultView instanceCult = (CultView)Instantiate (cultPrefab);	
+			CultView instanceCult = Instantiate (cultPrefab);	
 			instanceCult.BindWith (cult);
 
 			instanceCult.transform.SetParent(cult.Position < 3? FirstRow.transform: SecondRow.transform);

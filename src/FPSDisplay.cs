@@ -21,7 +21,7 @@ public class FPSDisplay : MonoBehaviour
         rect = new Rect(width / 2 - 300, 0, width / 2 + 300, height * 2 / 30);
         style.alignment = TextAnchor.UpperCenter;
         // Integer division: 1080*2/80 gives font size 27.
-        style.fontSize = (int)height * 2 / 80;
+        style.fontSize = height * 2 / 80;
         style.normal.textColor = new Color(1.0f, 0.0f, 0.0f, 1.0f);
     }
 

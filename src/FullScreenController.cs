@@ -23,12 +23,12 @@ public class FullScreenController : MonoBehaviour, IDialog
         ShowInQueue(ge);
         image.sprite = FullScreenProvider.GetSprite(image_name);
         //Text pixel point translation magic
-        float xScale = ((float)Camera.main.pixelWidth) / BaseWidth;
+        float xScale = Camera.main.pixelWidth / BaseWidth;
         // Above a 16:9 aspect ratio, height drives the scale so text keeps its place on the
         // letterboxed picture.
-        if (((float)Camera.main.pixelWidth) / ((float)Camera.main.pixelHeight) > 1.7777777777778f) //Handling screens wider than 16:9
+        if (((float)Camera.main.pixelWidth) / Camera.main.pixelHeight > 1.7777777777778f) //Handling screens wider than 16:9
         {
-            xScale = ((float)Camera.main.pixelHeight) / BaseHeight;
+            xScale = Camera.main.pixelHeight / BaseHeight;
         }
         float scaleFactor = fullScreenCanvas.GetComponent<CanvasScaler>().scaleFactor;
         float adjustedWidth = xScale * text_x * BaseWidth / (2 * scaleFactor);

@@ -102,7 +102,7 @@ public class GameEventContext : Context
         Event.End();
         // Duration -1 marks the event as no longer active for checks such as
         // CultContext.IsBlessingActive. The id is recorded in WasEnded.
-        Set("Duration", (object)-1);
+        Set("Duration", -1);
         NotifySubscribers();
         GameContext.Current.AddToWasEnded(Event.ID);
     }

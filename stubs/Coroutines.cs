@@ -159,7 +159,7 @@ namespace UnityEngine
         private static void ResumeWaitersOf(Coroutine finished)
         {
             foreach (Coroutine co in coroutines.ToArray())
-                if (!co.done && co.waitingFor == (object)finished && Alive(co))
+                if (!co.done && co.waitingFor == finished && Alive(co))
                     Step(co);
         }
 
