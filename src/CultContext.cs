@@ -106,8 +106,7 @@ public class CultContext : Context, IComparable<CultContext>
     {
         get
         {
-            GameEvent ge = GameEventController.Instance.GetEvent(EventId);
-            return ge.Duration > 0;
+            return GameEventController.Instance.GetEvent(EventId).Duration > 0;
         }
     }
 

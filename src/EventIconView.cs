@@ -34,8 +34,7 @@ public class EventIconView : ContextView<EventIconContext>
     private void ShowDialog()
     {
         // Вызываем колбек для этого эффекта
-        EventIconContext context = GetContext();
-        context.Callback();
+        GetContext().Callback();
         // The parent list is marked dirty because the callback may change or remove this icon.
         parentView.MarkDirty();
     }

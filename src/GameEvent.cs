@@ -343,8 +343,7 @@ public class GameEvent : Model, System.IComparable<GameEvent> {
             return null;
         }
         else {
-            Context target = wr.Target as Context;
-            return target;
+            return wr.Target as Context;
         }
     }
     /// <summary>

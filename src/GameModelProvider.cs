@@ -20,7 +20,7 @@ public class GameModelProvider {
     public static void InstantiateNewGame()
     {
         // Clears contexts and events before the old model is read, but the old model itself stays
-        // reachable until line 30.
+        // reachable until it is replaced below.
         ClearGameState();
         List<StartBonus> bonuses = Config.LoadBonuses();
         bool isTutorialOn = false;
@@ -56,18 +56,15 @@ public class GameModelProvider {
         gameModel.SocialIcon = GlobalConfig.Instance.DefaultSocialIcon;
         
 
-        Map city = Config.LoadMap(GlobalConfig.Instance.CityMap);
-        gameModel.City = city;
-        Map egypt = Config.LoadMap(GlobalConfig.Instance.EgyptMap);
-        gameModel.Egypt = egypt;
+        gameModel.City = Config.LoadMap(GlobalConfig.Instance.CityMap);
+        gameModel.Egypt = Config.LoadMap(GlobalConfig.Instance.EgyptMap);
         // Resources must be filled before cults only by convention; both need TribeCults,
         // CultResources and Resources loaded above.
         GenerateResources(gameModel.City.Cells);
         GenerateResources(gameModel.Egypt.Cells);
         GenerateCults(gameModel.City.Cells);
         GenerateCults(gameModel.Egypt.Cells);
-        Map world = new Map();
-        gameModel.World = world;
+        gameModel.World = new Map();
     }
     
     /// <summary>

@@ -74,9 +74,7 @@ public class GameStateController : MonoBehaviour
     /// </summary>
     public static void LoadGame(SaveContext save) {
         ActivateLoader(false);
-        string saveData = String.Empty;
-        saveData = LoadDataFromPlayerPrefs(save.Filename);
-        GameModelProvider.IstantiateWith(saveData);
+        GameModelProvider.IstantiateWith(LoadDataFromPlayerPrefs(save.Filename));
         MainController.SwitchScene("Game Scene");
     }
 

@@ -244,7 +244,6 @@ public class PopulationViewController : ContextView<GameContext>
     string GetKillWorkerTooltip()
     {
         StringBuilder sb = new StringBuilder();
-        sb = new StringBuilder();
         sb.AppendLine(LocalizationManager.Get("ui_kill_worker_title"));
         sb.AppendLine(KillWorkerButton.Interactable ? LocalizationManager.Get("ui_can_be_done") : LocalizationManager.Get("ui_can_not_be_done"));
         sb.AppendLine(GetContext().Population > 1 ? LocalizationManager.Get("ui_can_kill_worker_description") : LocalizationManager.Get("ui_can_not_kill_worker_description"));

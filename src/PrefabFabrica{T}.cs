@@ -27,9 +27,7 @@ public class PrefabFabrica<T>
  
         GameObject newInstance = Object.Instantiate(prefab);
 		// Returns null when the prefab has no component of type T.
-		T instance = newInstance.GetComponent<T>();
-		
-		return instance;
+		return newInstance.GetComponent<T>();
     }
  
     public void ReleaseInstance(T component)

@@ -12,9 +12,7 @@ public class ResourcesLinker : ScriptableObject
 	/// </summary>
 	public Sprite FindByName(string name)
 	{
-		Sprite result = null;
-		result = Sprites.Find(s =>
+		return Sprites.Find(s =>
 		s.name.Equals(name + Postfix));
-		return result;
 	}
 }

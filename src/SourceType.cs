@@ -30,8 +30,7 @@ public class SourceType : IComparable<SourceType>
 	public static SourceType GetByID(string id){
         if (!map.ContainsKey (id)) {
 			// Unknown IDs throw rather than return null.
-			Exception e = new Exception ("Wrong SourceType ID - " + id);
-			throw e;
+			throw new Exception ("Wrong SourceType ID - " + id);
 		}
         return map[id];
 	}
