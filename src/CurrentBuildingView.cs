@@ -60,11 +60,11 @@ public class CurrentBuildingView : ContextView<BuildingTaskContext>, ICardHolder
         WorkerCard.SetActive(GetContext().WorkersCount > 0);
         // Throws KeyNotFoundException if the level's animation key is not in the table.
         workerController.GetComponent<Animator>().runtimeAnimatorController = Animations[GetContext().BuildingLevel.Animation];
-        int TTH = GetContext().Complexity - GetContext().Progress;
+        int turnsLeft = GetContext().Complexity - GetContext().Progress;
         // Remaining work is split across workers and rounded up. With 10 left and 3 workers this
         // gives 4; with no workers the full 10 is shown.
-        if (GetContext().WorkersCount > 0) { TTH = Mathf.CeilToInt((float)TTH / GetContext().WorkersCount); }
-        TimeLabel.text = TTH.ToString();
+        if (GetContext().WorkersCount > 0) { turnsLeft = Mathf.CeilToInt((float)turnsLeft / GetContext().WorkersCount); }
+        TimeLabel.text = turnsLeft.ToString();
         string pr = Mathf.Ceil(GetContext().Price).ToString();
         if (GetContext().WorkersCount > 0)
         {
@@ -87,7 +87,7 @@ public class CurrentBuildingView : ContextView<BuildingTaskContext>, ICardHolder
         int o_progress = Mathf.CeilToInt(GetContext().Progress * Mathf.CeilToInt(GetContext().Price));
         int o_complexity = Mathf.CeilToInt(GetContext().Complexity * Mathf.CeilToInt(GetContext().Price));
         sb.AppendLine(LocalizationManager.Get("workers_uni_progress", o_progress, o_complexity));
-        sb.AppendLine(LocalizationManager.Get("workers_uni_duration", TTH));
+        sb.AppendLine(LocalizationManager.Get("workers_uni_duration", turnsLeft));
         sb.Append(LocalizationManager.Get("workers_uni_productivity", Mathf.CeilToInt(GetContext().Price)));
         if (GetContext().Capacity > 1)
         {

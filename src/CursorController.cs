@@ -11,17 +11,17 @@ public class CursorController : MonoBehaviour {
 	void Update () {
         // The timer cursor is shown only while the effect queue runs and none of the listed
         // objects is active; any active one keeps the arrow.
-        var unlock = false;
+        var showTimer = false;
         if (EffectQueue.IsRunning) {
-            unlock = true;
+            showTimer = true;
             foreach (var obj in UnlockingObjects) {
                 if (obj.activeSelf) {
-                    unlock = false;
+                    showTimer = false;
                     break;
                 }
             }
         }
         // The timer hotspot is offset by half a pixel; the arrow's hotspot is its top-left corner.
-        Cursor.SetCursor(unlock?timer:arrow, unlock?new Vector2(0.5f, 0.5f):new Vector2(0.0f, 0.0f), CursorMode.Auto);
+        Cursor.SetCursor(showTimer?timer:arrow, showTimer?new Vector2(0.5f, 0.5f):new Vector2(0.0f, 0.0f), CursorMode.Auto);
     }
 }

@@ -26,10 +26,10 @@ public static class DeleteAllChildrenExtension
 		}
 
 		//Удаление происходит именно здесь.
-		foreach (var trans in allChildrens)
+		foreach (var child in allChildrens)
 		{
 			// Destroy is deferred to the end of the frame, so the children still exist until then.
-			GameObject.Destroy(trans);
+			GameObject.Destroy(child);
 		}
 		allChildrens.Clear();
 	}
@@ -47,9 +47,9 @@ public static class DeleteAllChildrenExtension
 		}
 
 		//Удаление происходит именно здесь.
-		foreach (var trans in allChildrens)
+		foreach (var child in allChildrens)
 		{
-			GameObject.DestroyImmediate(trans);
+			GameObject.DestroyImmediate(child);
 		}
 		allChildrens.Clear();
 	}

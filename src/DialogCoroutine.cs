@@ -8,37 +8,35 @@ using UnityEngine;
 /// </summary>
 public class DialogCoroutine
 {
-    public DialogCoroutine(IDialog go)
+    public DialogCoroutine(IDialog dialog)
     {
-        gameObject = go;
+        this.dialog = dialog;
     }
 
-    IDialog gameObject;
+    IDialog dialog;
     /// <summary>
     /// Global flag read while a dialog is up. The buttons are marked dirty on both changes so they
     /// can react to it.
     /// </summary>
     public static bool isDialogShown { get; private set; }
-    public static void Run(IDialog go)
+    public static void Run(IDialog dialog)
     {
-        var dc = new DialogCoroutine(go);
-        EffectQueue.Add(dc.Coroutine);
+        EffectQueue.Add(new DialogCoroutine(dialog).Coroutine);
     }
 
-    public static void RunInSubqueue(GameEvent ge, IDialog go)
+    public static void RunInSubqueue(GameEvent ge, IDialog dialog)
     {
-        var dc = new DialogCoroutine(go);
-        EffectQueue.Add(ge, dc.Coroutine);
+        EffectQueue.Add(ge, new DialogCoroutine(dialog).Coroutine);
     }
 
     public IEnumerator Coroutine()
     {
         isDialogShown = true;
         GameObject.FindObjectOfType<ButtonsController>().MarkDirty();
-        gameObject.Show();
+        dialog.Show();
         // One frame passes before IsActive is first polled.
         yield return null;
-        while (gameObject.IsActive())
+        while (dialog.IsActive())
         {
             yield return null;
         }

@@ -151,8 +151,7 @@ public class EventDialogController : MonoBehaviour
     {
         // Each dialog gets its own copy of the template, which HideCurrent destroys when it
         // closes.
-        InformationLayout lay = Instantiate(layout);
-        currentLayout = lay;
+        currentLayout = Instantiate(layout);
         currentLayout.transform.SetParent(Content.transform);
         currentLayout.transform.localScale = Vector3.one;
         currentLayout.transform.localPosition = Vector3.zero;
@@ -189,12 +188,11 @@ public class EventDialogController : MonoBehaviour
         // An empty tooltip text keeps the close button's tooltip from showing.
         btn.GetComponentInChildren<TooltipView>(true).text = string.Empty;
 
-        LocalizeText txt = btn.GetComponentInChildren<LocalizeText>();
-        txt.LocalizationKey = "ui_close_button";
+        btn.GetComponentInChildren<LocalizeText>().LocalizationKey = "ui_close_button";
 
-        Button btn2 = btn.GetComponent<Button>();
+        Button button = btn.GetComponent<Button>();
 
-        btn2.onClick.AddListener(HideDialog);
+        button.onClick.AddListener(HideDialog);
 
         btn.GetComponent<ButtonWithTooltip>().UseSpecialTooltipLogic = false;
         btn.GetComponent<ButtonWithTooltip>().IsDialogButton = true;
@@ -224,16 +222,16 @@ public class EventDialogController : MonoBehaviour
         btn.GetComponent<ButtonWithTooltip>().TooltipText = tooltip;
         btn.GetComponent<ButtonWithTooltip>().Interactable = !is_locked;
 
-        Button btn2 = btn.GetComponent<Button>();
+        Button button = btn.GetComponent<Button>();
         btn.GetComponent<ButtonWithTooltip>().IsDialogButton = true;
         if (close)
         {
             BindEscapeKey(btn);
             // Hide is added before the event callback, so the dialog is already closed when the
             // callback runs.
-            btn2.onClick.AddListener(HideDialog);
+            button.onClick.AddListener(HideDialog);
         }
-        btn2.onClick.AddListener(() =>
+        button.onClick.AddListener(() =>
                                  {
             Debug.Log(text);
             GameContext.Current.Events[eId].SafeCall(callbackName);

@@ -44,24 +44,22 @@ public class GameScaler : MonoBehaviour {
         {
             Init(new_height); 
         }
-        var gc = GlobalConfig.Instance;
         // The canvas scale is taken from Screen.height, whatever height was passed in.
         float scale = GetScaleFactor(Screen.height);
         
         if(InfoWrapper.IsMobile && !InfoWrapper.IsTablet)
         {
-            var sc = K * Screen.height + B;
-            scale = sc;
+            scale = K * Screen.height + B;
         }
         // FindObjectsOfTypeAll also returns inactive scalers, so hidden canvases get the new
         // factor too.
-        foreach (Object carObj in Resources.FindObjectsOfTypeAll(typeof(CanvasScaler)))
+        foreach (Object scalerObj in Resources.FindObjectsOfTypeAll(typeof(CanvasScaler)))
         {
-            (carObj as CanvasScaler).scaleFactor = scale;
+            (scalerObj as CanvasScaler).scaleFactor = scale;
             // On phones the GUICanvas gets a further 1.2 factor. At 1080 px this is about 0.931.
-            if (InfoWrapper.IsMobile && !InfoWrapper.IsTablet && carObj.name == "GUICanvas")
+            if (InfoWrapper.IsMobile && !InfoWrapper.IsTablet && scalerObj.name == "GUICanvas")
             {
-                (carObj as CanvasScaler).scaleFactor *= 1.2f;
+                (scalerObj as CanvasScaler).scaleFactor *= 1.2f;
             }
         }
     }

@@ -55,8 +55,8 @@ public class MapDecoratorController : MonoBehaviour{
 
     }
 
-    void BuildLine(float start_pos, float element_width, float dummy_width,int horizontal_element_count, 
-        int horizontal_dummy_count, GameObject Line)
+    void BuildLine(float start_pos, float element_width, float dummy_width,int element_count, 
+        int dummy_count, GameObject Line)
     {
         // Destroy is deferred to the end of the frame, so removing children here does not disturb
         // this loop.
@@ -67,7 +67,7 @@ public class MapDecoratorController : MonoBehaviour{
 
         float current_pos = start_pos;
         // With an odd dummy count, the extra one is dropped.
-        for (int i = 0; i < horizontal_dummy_count / 2; i++)
+        for (int i = 0; i < dummy_count / 2; i++)
         {
             current_pos += dummy_width;
             AddObject(LineDummy, Line, current_pos);
@@ -77,7 +77,7 @@ public class MapDecoratorController : MonoBehaviour{
         AddObject(LineLeft, Line, current_pos);
         // The caps count as two pieces, so count-2 center pieces go between them; below 2, only
         // the caps are placed.
-        for (int i = 0; i < horizontal_element_count - 2; i++)
+        for (int i = 0; i < element_count - 2; i++)
         {
             current_pos += element_width;
             AddObject(LineCenter, Line, current_pos);
@@ -86,7 +86,7 @@ public class MapDecoratorController : MonoBehaviour{
         AddObject(LineRight, Line, current_pos);
         current_pos += (element_width - dummy_width) / 2;
 
-        for (int i = 0; i < horizontal_dummy_count / 2; i++)
+        for (int i = 0; i < dummy_count / 2; i++)
         {
             current_pos += dummy_width;
             AddObject(LineDummy, Line, current_pos);
@@ -96,7 +96,7 @@ public class MapDecoratorController : MonoBehaviour{
 
     void AddObject(GameObject prefab, GameObject Line, float pos)
     {
-        GameObject go = Instantiate(prefab) as GameObject;
+        GameObject go = Instantiate(prefab);
         // The local position and rotation are set after parenting, because SetParent keeps the
         // world pose by default.
         go.transform.SetParent(Line.transform);

@@ -483,10 +483,10 @@ public class MapViewController : ContextView<MapContext>
 
 		// The sprite is scaled so the texture spans the larger of the two padded world sizes,
 		// keeping it square to match fogWorldSize.
-		float pixelsInUnit = (float)FOG_TEXTURE_SIZE / targetFogSpriteRenderer.sprite.pixelsPerUnit;
-		float textureWorldSize = cityWorldSizeX / pixelsInUnit;
-		float textureWorldSizeY = cityWorldSizeY / pixelsInUnit;
-		float ws = Mathf.Max (textureWorldSize, textureWorldSizeY);
+		float spriteWorldSize = FOG_TEXTURE_SIZE / targetFogSpriteRenderer.sprite.pixelsPerUnit;
+		float scaleX = cityWorldSizeX / spriteWorldSize;
+		float scaleY = cityWorldSizeY / spriteWorldSize;
+		float ws = Mathf.Max (scaleX, scaleY);
 
         targetFogObject.transform.localScale = new Vector3(ws, ws);
 
@@ -622,15 +622,15 @@ public class MapViewController : ContextView<MapContext>
 
     private void DrawRichFog()
     {
-        foreach (var fogGameObject in exploreMap)
+        foreach (var fogEntry in exploreMap)
         {
-            if (exploreMap[fogGameObject.Key].Count > 0)
+            if (exploreMap[fogEntry.Key].Count > 0)
             {
-                fogGameObject.Key.GetComponent<FadeController>().Hide();
+                fogEntry.Key.GetComponent<FadeController>().Hide();
             }
             else
             {
-                fogGameObject.Key.GetComponent<FadeController>().Show();
+                fogEntry.Key.GetComponent<FadeController>().Show();
             }
         }
     }
@@ -740,21 +740,21 @@ public class MapViewController : ContextView<MapContext>
         GameObject closestCell = null;
         // magnitude is used here, not the squared distance, to choose the cell whose world
         // position is nearest the origin.
-        float minSqrDist = 10000;
+        float minDist = 10000;
         foreach (GameObject cell in cells)
         {
             if (closestCell == null)
             {
                 closestCell = cell;
-                minSqrDist = closestCell.transform.position.magnitude;
+                minDist = closestCell.transform.position.magnitude;
                 continue;
             }
 
-            float thisSqrDist = cell.transform.position.magnitude;
-            if (thisSqrDist < minSqrDist)
+            float thisDist = cell.transform.position.magnitude;
+            if (thisDist < minDist)
             {
                 closestCell = cell;
-                minSqrDist = thisSqrDist;
+                minDist = thisDist;
             }
         }
 

@@ -105,11 +105,11 @@ public class ResourceContext : Context
     /// </summary>
     public void PreCollect()
     {
-        float cons = Production;
-        float kek = 0f;
+        float netProduction = Production;
+        float freedConsumption = 0f;
         // Example: Count 5 and net -12 gives a shortfall of 7, so tasks are locked until their
         // buffed consumption reaches at least 7.
-        if (Count + cons < 0)
+        if (Count + netProduction < 0)
         {
             foreach (SourceContext sous in sources.Values)
             {
@@ -117,9 +117,9 @@ public class ResourceContext : Context
                 {
                     // Locking only removes the source from the sums once the cache is rebuilt, so
                     // the loop keeps its own running total.
-                    kek += sous.Consumption * GetGlobalConsBuff() * GetConsBuff(sous.SourceType);
+                    freedConsumption += sous.Consumption * GetGlobalConsBuff() * GetConsBuff(sous.SourceType);
                     sous.Locked = true;
-                    if (Count + cons + kek >= 0f)
+                    if (Count + netProduction + freedConsumption >= 0f)
                     {
                         break;
                     }

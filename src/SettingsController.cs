@@ -50,9 +50,9 @@ public class SettingsController : MonoBehaviour
     {
         // Runs every frame because the dropdown creates its list canvas only when opened. Moving
         // it to the "Loader" layer keeps it drawn on top.
-        Canvas[] go = Resolution.GetComponentsInChildren<Canvas>();
+        Canvas[] canvases = Resolution.GetComponentsInChildren<Canvas>();
 
-        foreach (Canvas item in go)
+        foreach (Canvas item in canvases)
         {
             item.sortingLayerName = "Loader";
         }
