@@ -94,7 +94,8 @@ public class Host
     }
 
     /// <summary>
-    /// A button's onClick when it is interactable, else a pointer click, else the mouse messages.
+    /// A button's onClick (an error when it is not interactable); without a button a pointer click,
+    /// else the mouse messages.
     /// </summary>
     static void Click(GameObject go)
     {
